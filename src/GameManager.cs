@@ -100,7 +100,7 @@ public class GameManager : MonoBehaviour
 	public Text gameOverLeaderboardInputMessage;
 
 	[Header("Info/Alert Boxes")]
-	private Info info;
+	[SerializeField] private Info info;
 	private Alert alert;
 
 	private System.Action<State> notifyGameStateObservers;
@@ -181,6 +181,11 @@ public class GameManager : MonoBehaviour
 		});
 
 		helpHide.onClick.AddListener(delegate
+		{
+			isPaused = previousPauseState;
+		});
+
+		info.confirmButton.onClick.AddListener(delegate
 		{
 			isPaused = previousPauseState;
 		});
@@ -396,6 +401,7 @@ public class GameManager : MonoBehaviour
 		else
 		{
 			info.LoadPages(objectInfo[name]);
+			previousPauseState = isPaused;
 			isPaused = true;
 		}
 	}
@@ -798,7 +804,7 @@ public class GameManager : MonoBehaviour
 		gameOverStars.SetAwardDisplay(awardedStars);
 
 		// Any star level of one or more counts as success for the hint text.
-		if (awardedStars >= StarLevel.ONE)
+		if (awardedStars >= StarLevel.BRONZE)
         {
             if (Settings.instance.languageIsEnglish)
 			{

@@ -22,7 +22,7 @@ public enum BandwidthType
 /// <summary>
 /// Declared in order, BRONZE = 0 through DIAMOND = 3.
 /// </summary>
-public enum CurrencyLevel { BRONZE, SILVER, GOLD, DIAMOND }
+public enum CurrencyLevel { NULL = -1, BRONZE, SILVER, GOLD, DIAMOND }
 
 public interface IPurchasable : IModelable
 {

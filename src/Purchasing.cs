@@ -61,7 +61,7 @@ public class Purchasing : MonoBehaviour
         buttonConfirm.onClick.RemoveAllListeners();
         buttonConfirm.onClick.AddListener(() =>
         {
-            GameManager.instance.gameState = GameManager.State.Simulation;
+            GameManager.instance.gameState = State.Simulation;
             details.Deactivate();
             SetWindowActive(false);
         });
@@ -419,7 +419,7 @@ public class Purchasing : MonoBehaviour
         details = itemDetailsWindow.GetComponent<SelectionManager>();
         buttonConfirm.onClick.AddListener(() =>
         {
-            GameManager.instance.gameState = GameManager.State.Simulation;
+            GameManager.instance.gameState = State.Simulation;
             SetWindowActive(false);
         });
 

@@ -216,8 +216,8 @@ public class SelectionManager : MonoBehaviour
         this.threatData = threatData;
         this.itemSelectionData = null;
 
-        // NONE and every currency packet show green, and all other packet types show red.
-        if(threatData.type == PacketType.NONE || threatData.type == PacketType.CURRENCY_NULL
+        // NULL and every currency packet show green, and all other packet types show red.
+        if(threatData.type == PacketType.NULL || threatData.type == PacketType.CURRENCY_NULL
             || threatData.type == PacketType.CURRENCY_BRONZE || threatData.type == PacketType.CURRENCY_SILVER
             || threatData.type == PacketType.CURRENCY_GOLD || threatData.type == PacketType.CURRENCY_DIAMOND)
         {
@@ -230,6 +230,10 @@ public class SelectionManager : MonoBehaviour
             this.buttonDetailContainer.color = GameManager.darkRed;
         }
         destroyButton.gameObject.SetActive(false);
+
+        string infoName = threatData.type.ToString();
+        infoButton.onClick.RemoveAllListeners();
+        infoButton.onClick.AddListener(() => GameManager.instance.DisplayMoreInfo(infoName));
 
         this.UpdateCost(threatData.currencyValue);
         // Passing null hides every stat icon and the bandwidth bonus.

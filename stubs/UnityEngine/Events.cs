@@ -1,0 +1,77 @@
+// Stand-in for the Unity engine: UnityEvent and UnityAction (runtime listeners only) and PointerEventData.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public abstract class UnityEventBase
+    {
+        internal readonly List<Delegate> listeners = new List<Delegate>();
+
+        public void RemoveAllListeners()
+        {
+            listeners.Clear();
+        }
+
+        // A new event of the same type holding the same listeners (used by Instantiate).
+        internal UnityEventBase Clone()
+        {
+            var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
+            copy.listeners.AddRange(listeners);
+            return copy;
+        }
+    }
+
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call)
+        {
+            listeners.Add(call);
+        }
+
+        public void RemoveListener(UnityAction call)
+        {
+            listeners.RemoveAll(d => d.Equals(call));
+        }
+
+        public void Invoke()
+        {
+            foreach (Delegate call in listeners.ToArray())
+            {
+                ((UnityAction)call)();
+            }
+        }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call)
+        {
+            listeners.Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            listeners.RemoveAll(d => d.Equals(call));
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (Delegate call in listeners.ToArray())
+            {
+                ((UnityAction<T0>)call)(arg0);
+            }
+        }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class PointerEventData
+    {
+    }
+}
