@@ -66,7 +66,12 @@ public static class Program
                 }
                 return Run(() => HostInput.Wait(seconds));
             case "load":
-                return Run(() => HostInput.Load(rest));
+                string scene = Array.Find(Scenes.Names, n => n.Equals(rest, StringComparison.OrdinalIgnoreCase));
+                if (scene == null)
+                {
+                    return "no scene \"" + rest + "\" (" + string.Join(", ", Scenes.Names) + ")\n";
+                }
+                return Run(() => HostInput.Load(scene));
             default:
                 return "unknown command \"" + command + "\" (look, click, type, tap, slide, wait, load, quit)\n";
         }
@@ -87,7 +92,7 @@ public static class Program
         catch (Exception e)
         {
             Console.Error.WriteLine(e);
-            return "error: " + e.GetType().Name + ": " + e.Message + "\n" + HostInput.Look();
+            return "error: " + e.GetType().Name + ": " + e.Message + "\n";
         }
     }
 

@@ -7,6 +7,8 @@ using static Build;
 
 public static class Scenes
 {
+    public static readonly string[] Names = { "Splash", "MainMenu", "Level1" };
+
     public static void Register()
     {
         EngineHost.RegisterScene("Splash", Splash);
@@ -52,12 +54,19 @@ public static class Scenes
 
         // Prefabs: active objects under an inactive holder, so copies come out active as from assets.
         GameObject prefabs = Obj("Prefabs", null, false);
-        ItemButton itemButton = Add<ItemButton>("ItemButton", prefabs);
+        // The item button template is itself inactive: only the buttons of the chosen category show.
+        ItemButton itemButton = Add<ItemButton>("ItemButton", prefabs, false);
         itemButton.image = itemButton.gameObject.AddComponent<Image>();
         itemButton.label = Add<Text>("label", itemButton.gameObject);
         itemButton.icon = Add<Image>("icon", itemButton.gameObject);
         Statistic statistic = Add<Statistic>("Statistic", prefabs);
-        Fill(statistic);
+        statistic.icon = Add<Image>("icon", statistic.gameObject);
+        statistic.nameText = Add<Text>("name", statistic.gameObject);
+        statistic.quantityText = Add<Text>("quantity", statistic.gameObject);
+        statistic.attemptsText = Add<Text>("attempts", statistic.gameObject);
+        statistic.successesText = Add<Text>("successes", statistic.gameObject);
+        statistic.percentageText = Add<Text>("percentage", statistic.gameObject);
+        statistic.valueText = Add<Text>("value", statistic.gameObject);
         Alert alert = Add<Alert>("Alert", prefabs);
         alert.background = alert.gameObject.AddComponent<Image>();
         Fill(alert);
@@ -69,8 +78,31 @@ public static class Scenes
         GameObject silverCoins = Add<ParticleSystem>("SilverCoins", prefabs).gameObject;
         GameObject goldCoins = Add<ParticleSystem>("GoldCoins", prefabs).gameObject;
 
-        // The game manager's object, before the shop: GameManager.Start resets the shop, then
-        // Purchasing.Start builds the item buttons that stay in use (the reset's set stays hidden).
+        // Shop: Purchasing's own object is hidden during a day, so it holds only shop things.
+        Purchasing purchasing = Obj("Shop").AddComponent<Purchasing>();
+        GameObject shop = purchasing.gameObject;
+        ToggleGroup tabs = Add<ToggleGroup>("Tabs", shop);
+        tabs.allowSwitchOff = true;
+        ShopButton computers = ShopTab("Computers", tabs, ShopType.Computer);
+        ShopButton networking = ShopTab("Networking", tabs, ShopType.Networking);
+        ShopButton software = ShopTab("Software", tabs, ShopType.Software);
+        ToggleGroup items = Add<ToggleGroup>("Items", shop);
+        items.allowSwitchOff = true;
+        SelectionManager details = Selection("ItemDetails", shop, "incrementButton=+", "decrementButton=-");
+        details.destroyButton.gameObject.SetActive(false);
+        GameObject tipWindow = Obj("TipWindow", shop);
+        Add<Text>("tip", tipWindow);
+        purchasing.itemButtonContainerWindow = items.gameObject;
+        purchasing.itemButtonPrefab = itemButton.gameObject;
+        purchasing.itemDetailsWindow = details.gameObject;
+        purchasing.tipWindow = tipWindow;
+        purchasing.buttonConfirm = Btn("Ready", shop, "Ready!");
+        purchasing.shopComputers = computers;
+        purchasing.shopNetworking = networking;
+        purchasing.shopSoftware = software;
+
+        // The game manager's object, after the shop: GameManager.Start resets the shop that
+        // Purchasing.Start set up (the item buttons of that first set stay hidden).
         GameObject manager = Obj("GameManager");
         GameManager gm = manager.AddComponent<GameManager>();
         ScenarioManager scenarios = manager.AddComponent<ScenarioManager>();
@@ -89,30 +121,6 @@ public static class Scenes
         Button menuButton = Btn("Menu", hud, "Menu");
         Button helpButton = Btn("Tips", hud, "Tips");
 
-        // Shop: Purchasing's own object is hidden during a day, so it holds only shop things.
-        Purchasing purchasing = Obj("Shop").AddComponent<Purchasing>();
-        GameObject shop = purchasing.gameObject;
-        ToggleGroup tabs = Add<ToggleGroup>("Tabs", shop);
-        tabs.allowSwitchOff = true;
-        ShopButton computers = ShopTab("Computers", tabs, ShopType.Computer);
-        ShopButton networking = ShopTab("Networking", tabs, ShopType.Networking);
-        ShopButton software = ShopTab("Software", tabs, ShopType.Software);
-        ToggleGroup items = Add<ToggleGroup>("Items", shop);
-        items.allowSwitchOff = true;
-        SelectionManager details = Add<SelectionManager>("ItemDetails", shop, false);
-        Fill(details, "incrementButton=+", "decrementButton=-");
-        details.destroyButton.gameObject.SetActive(false);
-        GameObject tipWindow = Obj("TipWindow", shop);
-        Add<Text>("tip", tipWindow);
-        purchasing.itemButtonContainerWindow = items.gameObject;
-        purchasing.itemButtonPrefab = itemButton.gameObject;
-        purchasing.itemDetailsWindow = details.gameObject;
-        purchasing.tipWindow = tipWindow;
-        purchasing.buttonConfirm = Btn("Ready", shop, "Ready!");
-        purchasing.shopComputers = computers;
-        purchasing.shopNetworking = networking;
-        purchasing.shopSoftware = software;
-
         // Tutorial: description texts and the two tip windows.
         Tutorial tutorial = Obj("Tutorial").AddComponent<Tutorial>();
         tutorial.canvas = Obj("canvas", tutorial.gameObject);
@@ -121,16 +129,15 @@ public static class Scenes
         tutorial.balanceText = Add<Text>("balanceText", tutorial.canvas);
         tutorial.fieldText = Add<Text>("fieldText", tutorial.canvas);
         tutorial.tipWindow = Obj("tipWindow", tutorial.gameObject, false);
-        tutorial.tipText = Label("tipText", tutorial.tipWindow, "Tip: open Computers and buy a computer.");
+        tutorial.tipText = Label("tipText", tutorial.tipWindow, "Tip: open Computers; buy a desktop and a laptop.");
         tutorial.tipWindow2 = Obj("tipWindow2", tutorial.gameObject, false);
-        Label("tipText2", tutorial.tipWindow2, "Tip: open Networking and buy a router for it.");
+        Label("tipText2", tutorial.tipWindow2, "Tip: open Networking; buy a router for each.");
         tutorial.shopComputersButton = computers;
         tutorial.shopNetworkingButton = networking;
         tutorial.shopSoftwareButton = software;
 
         // The panel for a clicked device or packet.
-        SelectionManager selection = Add<SelectionManager>("ItemSelection", null, false);
-        Fill(selection, "destroyButton=Destroy!");
+        SelectionManager selection = Selection("ItemSelection", null, "destroyButton=Destroy!");
         selection.destroyButton.gameObject.SetActive(false);
         selection.incrementButton.gameObject.SetActive(false);
         selection.decrementButton.gameObject.SetActive(false);
@@ -153,6 +160,15 @@ public static class Scenes
 
         // Tips panel: its close button is helpHide and also hides the panel.
         ObjectInfoPanel objectInfo = Add<ObjectInfoPanel>("ObjectInfoPanel", null, false);
+        objectInfo.title = Add<Text>("title", objectInfo.gameObject);
+        foreach (string entry in new[] { "cryptocurrency", "desktops", "laptops", "routers", "networkTap", "wifiSniffer", "trojan", "worm",
+            "ransomware", "adware", "hacker", "firewall", "IDS", "antivirus", "dataBackup", "adblocker" })
+        {
+            // One row per entry: its name and its description.
+            GameObject row = Obj(entry, objectInfo.gameObject);
+            Set(objectInfo, entry, Add<Text>("name", row));
+            Set(objectInfo, entry + "Description", Add<Text>("description", row));
+        }
         Fill(objectInfo, "closeButton=Hide");
         objectInfo.closeButton.onClick.AddListener(() => objectInfo.gameObject.SetActive(false));
 
@@ -225,6 +241,10 @@ public static class Scenes
         gm.optionsPanel = optionsPanel;
         gm.objectInfoPanel = objectInfo;
         gm.alertManager = alerts;
+        Fill(gm);
+        Fill(scenarios);
+        Fill(purchasing);
+        Fill(tutorial);
     }
 
     static ShopButton ShopTab(string label, ToggleGroup group, ShopType type)
@@ -233,6 +253,16 @@ public static class Scenes
         b.shopType = type;
         b.group = group;
         return b;
+    }
+
+    // An inactive details panel: name and description first, then the rest.
+    static SelectionManager Selection(string name, GameObject parent, params string[] labels)
+    {
+        SelectionManager s = Add<SelectionManager>(name, parent, false);
+        s.textName = Add<Text>("textName", s.gameObject);
+        s.textDescription = Add<Text>("textDescription", s.gameObject);
+        Fill(s, labels);
+        return s;
     }
 
     static Slider Volume(string name, GameObject parent)
@@ -262,12 +292,14 @@ public static class Scenes
         columns = Obj("columns", s.malwareStatsContainer);
         s.iconMalware = Add<Text>("icon", columns);
         s.nameTextMalware = Add<Text>("name", columns);
+        s.quantityMalware = Add<Text>("quantity", columns, false);
         s.attempts = Add<Text>("attempts", columns);
         s.successes = Add<Text>("successes", columns);
         s.successRate = Add<Text>("successRate", columns);
         s.valueMalware = Add<Text>("value", columns);
         s.switchMode = Btn("Switch", p, "Overall Stats");
         s.confirmButton = Btn("Confirm", p, "Done!");
+        Fill(s);
         return s;
     }
 }

@@ -103,7 +103,8 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        // Self first, then children depth-first; without includeInactive only objects active in hierarchy.
+        // Self first, then children depth-first; without includeInactive, objects switched off at or
+        // below this one are skipped (its parents' state is not looked at: a hidden panel's labels are found).
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             T[] found = GetComponentsInChildren<T>(includeInactive);
@@ -119,7 +120,7 @@ namespace UnityEngine
 
         private static void Collect<T>(GameObject go, bool includeInactive, List<T> found)
         {
-            if (!includeInactive && !go.activeInHierarchy)
+            if (!includeInactive && !go.activeSelf)
             {
                 return;
             }
