@@ -216,6 +216,7 @@ public class GameManager : MonoBehaviour
 
 		endGame.onClick.AddListener(delegate
 		{
+			GameOverCleanup();
 			SceneManager.LoadSceneAsync("MainMenu");
 		});
 
