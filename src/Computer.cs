@@ -43,6 +43,12 @@ public class Computer : IPurchasable, IModelable {
 			Player.balance += cost;
 		}
 
+		// Software installed on the computer goes with it.
+		foreach (IPurchasable software in new List<IPurchasable> (this.installedSoftware.Values)) {
+			software.Destroy (refund);
+		}
+		this.installedSoftware.Clear ();
+
 		// The slot is freed before the object goes, while its position is still readable.
 		if (this.gameObject != null) {
 			PlayingField.ClearPosition (this.type, this.gameObject.transform.position);

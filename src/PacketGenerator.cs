@@ -108,12 +108,9 @@ public class PacketGenerator
         if (spawnPower > 0) {
             AddPacketGenerationType(type, spawnPower);
         }
-        bool obf = obfuscate;
-        if (obfuscate) {
-            obf = LevelObfuscationSetting();
-        }
+        // The prototype keeps whether the type may be hidden; the day decides it for each new packet.
         packetPrototypes.Add(type, new Packet(displayName, description, SpriteLoader.GetSpriteFromName(iconFilename),
-            null, speed, null, offspring, GetPacketTypeValue(type), clickMultiplier, spanishName, spanishDescription, obf));
+            null, speed, null, offspring, GetPacketTypeValue(type), clickMultiplier, spanishName, spanishDescription, obfuscate));
     }
 
     /// <summary>
@@ -476,8 +473,7 @@ public class PacketGenerator
         item.AddComponent<Model>().data = packet;
         item.AddComponent<SpriteRenderer>();
         packet.gameObject = item;
-        // The prototype's flag was fixed when it was built, so it is checked again against the
-        // current day and settings for each new packet.
+        // A type that may be hidden is hidden or not by the current day and settings.
         if (packet.isObfuscated) {
            packet.isObfuscated = LevelObfuscationSetting();
         }

@@ -2,6 +2,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -69,6 +70,14 @@ public abstract class GameTest : IDisposable
             Click(item);
         }
         Click("+");
+    }
+
+    // Sends a packet of that type from the Internet node to a computer of that kind, on the game's own path; returns it.
+    protected static Packet SendPacket(PacketType type, ItemType computer = ItemType.Desktop)
+    {
+        MethodInfo preparePath = typeof(Timer).GetMethod("PreparePath", BindingFlags.Instance | BindingFlags.NonPublic);
+        PacketGenerator.instance.GeneratePacket((global::Path)preparePath.Invoke(Timer.instance, new object[] { computer }), PlayingField.internetPosition, type);
+        return (Packet)GameManager.updatableObjects[GameManager.updatableObjects.Count - 1];
     }
 
     static ShopType ShopTypeOf(string category)
