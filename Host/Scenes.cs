@@ -184,13 +184,13 @@ public static class Scenes
 
         GameObject scenarioPanel = Obj("ScenarioPanel", null, false);
 
-        // Game over: the leaderboard group is active inside the inactive panel.
+        // Game over: the panel and its leaderboard group start hidden; the game shows them.
         GameObject gameOver = Obj("GameOverPanel", null, false);
         Text gameOverMessage = Add<Text>("message", gameOver);
         Text gameOverTotal = Add<Text>("total", gameOver);
         Text gameOverHint = Add<Text>("hint", gameOver);
         StarAwardDisplay gameOverStars = Stars(gameOver);
-        GameObject leaderboard = Obj("Leaderboard", gameOver);
+        GameObject leaderboard = Obj("Leaderboard", gameOver, false);
         Label("prompt", leaderboard, "New high score! Enter your name:");
         Text leaderboardMessage = Add<Text>("limit", leaderboard);
         InputField nameField = Add<InputField>("name", leaderboard);
