@@ -5,14 +5,12 @@ using UnityEngine.UI;
 /// <summary>
 /// One shop item's button. Purchasing makes one per item from a prefab and listens to it.
 /// </summary>
-public class ItemButton : Toggle
+public class ItemButton : HighlightToggle
 {
 	public ShopType shopType;
 	public IPurchasable itemData;
 	public Text label;
 	public Image icon;
-
-	public bool displayHighlight { get; private set; }
 
 	/// <summary>
 	/// The name is written in the language of the moment; a later language change does not
@@ -50,31 +48,5 @@ public class ItemButton : Toggle
 		{
 			callback(this);
 		});
-	}
-
-	void Update()
-	{
-		if (displayHighlight)
-		{
-			LerpColor();
-		}
-	}
-
-	void LerpColor()
-	{
-		// PingPong swings from 0 to 1 and back every two seconds.
-		image.color = Color.Lerp(Color.white, GameManager.helpPurple, Mathf.PingPong(Time.time, 1));
-	}
-
-	public void StopHighlighting()
-	{
-		// Restores white, since Update stops lerping and would leave the last tint.
-		displayHighlight = false;
-		image.color = Color.white;
-	}
-
-	public void StartHighlighting()
-	{
-		displayHighlight = true;
 	}
 }
