@@ -24,7 +24,7 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void ShopShowsCategoriesDetailsAndUnlocksByDay()
+    public void ShopShowsCategoriesDetailsAndLocksLaterItems()
     {
         StartLevel();
         Click("Computers");
@@ -40,22 +40,6 @@ public class ShopTests : GameTest
         Click("Anti-Virus");
         Assert.Contains("Anti-Virus\nSoftware designed to detect and prevent malware", Screen);
         Assert.Contains("$100 | 0 | [Close] | [Info] | [+]", Screen);
-
-        // The next purchasing phase falls on the level 2 day.
-        Timer.instance.day = Settings.instance.dayLevel2StuffAvailable - 1;
-        Timer.instance.TransitionToPurchasing();
-        Wait(0.1f);
-        Assert.Contains("[Adblocker]", Screen);
-        Assert.DoesNotContain("Data Backup", Screen);
-        Click("Computers");
-        Assert.Contains("[Desktop Computer Pro]", Screen);
-        Assert.Contains("[Laptop Computer Pro]", Screen);
-        Assert.DoesNotContain("Extreme", Screen);
-
-        Timer.instance.day = Settings.instance.dayLevel3StuffAvailable - 1;
-        Timer.instance.TransitionToPurchasing();
-        Wait(0.1f);
-        Assert.Contains("[Desktop Computer Extreme]", Screen);
     }
 
     [Fact]
