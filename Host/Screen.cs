@@ -114,9 +114,17 @@ public static class HostScreen
             {
                 items.Add("(video playing)");
             }
+            else if (c is AudioSource audio && audio.isPlaying)
+            {
+                items.Add("(sound " + audio.clip.name + " " + Num(audio.volume, "0.##") + ")");
+            }
+            else if (c is ParticleSystem particles && particles.isPlaying)
+            {
+                items.Add(go.name + " (particles) @ " + Position(go));
+            }
             else if (c is SpriteRenderer sr && sr.sprite != null && sr.color.a > 0)
             {
-                items.Add(go.name + " (" + sr.sprite.name + ") @ " + Num(go.transform.position.x, "0.##") + "," + Num(go.transform.position.y, "0.##"));
+                items.Add(go.name + " (" + sr.sprite.name + ") @ " + Position(go));
             }
         }
         return items;
@@ -135,6 +143,11 @@ public static class HostScreen
             }
         }
         return control.gameObject.name;
+    }
+
+    static string Position(GameObject go)
+    {
+        return Num(go.transform.position.x, "0.##") + "," + Num(go.transform.position.y, "0.##");
     }
 
     static string Point(Vector3 p)
