@@ -310,11 +310,13 @@ public class PlayingField : MonoBehaviour
 				item.inboundConnection = new Connection(item, null, CreateDynamicLine(type));
                 return GetNextPositionAndOccupy(item);
 
-			// The IDS and the firewall get a line but no inbound connection.
+			// The IDS and the firewall get their line as their inbound connection, so returning them
+			// takes it away.
 			case ItemType.IDS:
 				positions.Add(internetPosition);
 				positions.Add(intrusionDetectionPosition);
 				line_InternetToIntrusionDetectionSystem = CreateStaticLine(positions);
+				item.inboundConnection = new Connection(item, null, line_InternetToIntrusionDetectionSystem);
 				return intrusionDetectionPosition;
 
 			case ItemType.Firewall:
@@ -324,6 +326,7 @@ public class PlayingField : MonoBehaviour
 				positions.Add(intrusionDetectionPosition);
 				positions.Add(firewallPosition);
 				line_InternetToFirewall = CreateStaticLine(positions);
+				item.inboundConnection = new Connection(item, null, line_InternetToFirewall);
 				return firewallPosition;
 
 			case ItemType.WiredRouter:
