@@ -191,6 +191,10 @@ public class SelectionManager : MonoBehaviour
             }
         }
 
+        // Only packet types have info pages.
+        infoButton.onClick.RemoveAllListeners();
+        infoButton.gameObject.SetActive(false);
+
         UpdateCost(itemData.cost);
         this.UpdateStats(itemData);
     }
@@ -234,6 +238,7 @@ public class SelectionManager : MonoBehaviour
         string infoName = threatData.type.ToString();
         infoButton.onClick.RemoveAllListeners();
         infoButton.onClick.AddListener(() => GameManager.instance.DisplayMoreInfo(infoName));
+        infoButton.gameObject.SetActive(true);
 
         this.UpdateCost(threatData.currencyValue);
         // Passing null hides every stat icon and the bandwidth bonus.
