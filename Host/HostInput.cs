@@ -8,9 +8,11 @@ using UnityEngine.UI;
 
 public static class HostInput
 {
-    // Clicks the visible button or toggle whose label or object name matches; then one frame runs.
+    // Clicks the visible button or toggle whose label or object name matches, once the objects shown since the
+    // last frame have started; then one frame runs.
     public static bool Click(string label)
     {
+        EngineHost.RunStarts();
         Component c = Find<Component>(label, x => x is Button || x is Toggle, x => new[] { HostScreen.Label(x), x.gameObject.name });
         if (c == null)
         {
@@ -24,20 +26,21 @@ public static class HostInput
         {
             ((Button)c).OnPointerClick(new PointerEventData());
         }
-        EngineHost.Frame();
+        Step();
         return true;
     }
 
     // Fills the first visible input field.
     public static bool Type(string text)
     {
+        EngineHost.RunStarts();
         InputField field = Visible().OfType<InputField>().FirstOrDefault();
         if (field == null)
         {
             return false;
         }
         field.text = text;
-        EngineHost.Frame();
+        Step();
         return true;
     }
 
@@ -45,7 +48,7 @@ public static class HostInput
     public static void Tap(float x, float y)
     {
         EngineHost.Click(new Vector3(x, y, 0));
-        EngineHost.Frame();
+        Step();
     }
 
     // Sets the visible slider with that object name.
@@ -57,8 +60,17 @@ public static class HostInput
             return false;
         }
         slider.value = value;
-        EngineHost.Frame();
+        Step();
         return true;
+    }
+
+    // One frame; after a scene load one more, so that the scene has started when the screen shows it.
+    static void Step()
+    {
+        if (EngineHost.Frame())
+        {
+            EngineHost.Frame();
+        }
     }
 
     public static void Wait(float seconds)
@@ -69,7 +81,7 @@ public static class HostInput
     public static void Load(string scene)
     {
         EngineHost.LoadScene(scene);
-        EngineHost.Frame();
+        Step();
     }
 
     public static string Look()

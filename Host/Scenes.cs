@@ -18,18 +18,26 @@ public static class Scenes
 
     static Camera camera;
 
-    // Every scene holds its own camera, Settings and SoundController.
-    static Settings Common()
+    // Every scene holds its own camera. Settings and SoundController, the persistent objects, come with the
+    // splash; another scene makes them only when none is kept, as when it is started by name.
+    static Settings Common(bool splash = false)
     {
         camera = Add<Camera>("Main Camera", null);
-        Settings settings = Add<Settings>("Settings", null);
-        Add<SoundController>("SoundController", null);
+        Settings settings = Settings.instance;
+        if (splash || settings == null)
+        {
+            settings = Add<Settings>("Settings", null);
+        }
+        if (splash || SoundController.instance == null)
+        {
+            Add<SoundController>("SoundController", null);
+        }
         return settings;
     }
 
     static void Splash()
     {
-        Common();
+        Common(true);
         SceneController_Splash splash = Add<SceneController_Splash>("SplashController", null);
         splash.nextScene = "MainMenu";
         splash.player = Add<VideoPlayer>("Video", null);
@@ -43,6 +51,10 @@ public static class Scenes
     {
         Settings settings = Common();
         MainMenuManager menu = Add<MainMenuManager>("MainMenu", null);
+        menu.titleText = Add<Text>("titleText", menu.gameObject);
+        Button play = Btn("Play", menu.gameObject, "Play");
+        play.onClick.AddListener(menu.PlayGame);
+        menu.playText = play.GetComponentInChildren<Text>();
         Fill(menu);
         Btn("English", menu.gameObject, "English").onClick.AddListener(settings.SetLanguageAsEnglish);
         Btn("Spanish", menu.gameObject, "Español").onClick.AddListener(settings.SetLanguageAsSpanish);
@@ -90,6 +102,7 @@ public static class Scenes
         items.allowSwitchOff = true;
         SelectionManager details = Selection("ItemDetails", shop, "incrementButton=+", "decrementButton=-");
         details.destroyButton.gameObject.SetActive(false);
+        details.infoButton.gameObject.SetActive(false);
         GameObject tipWindow = Obj("TipWindow", shop);
         Add<Text>("tip", tipWindow);
         purchasing.itemButtonContainerWindow = items.gameObject;
@@ -194,6 +207,7 @@ public static class Scenes
         Label("prompt", leaderboard, "New high score! Enter your name:");
         Text leaderboardMessage = Add<Text>("limit", leaderboard);
         InputField nameField = Add<InputField>("name", leaderboard);
+        nameField.characterLimit = 10;
         Button leaderboardConfirm = Btn("Confirm", leaderboard, "Done!");
 
         scenarios.scenarioPanel = scenarioPanel;

@@ -1,8 +1,10 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
-/// The main menu's own labels. Settings calls SetEnglishText or SetSpanishText on a language change.
+/// The main menu's own labels and its Play button. Settings calls SetEnglishText or SetSpanishText on a
+/// language change.
 /// </summary>
 public class MainMenuManager : MonoBehaviour
 {
@@ -10,6 +12,7 @@ public class MainMenuManager : MonoBehaviour
 
 	public Text titleText;
 	public Text languageText;
+	public Text playText;
 
 	void Awake()
 	{
@@ -33,11 +36,19 @@ public class MainMenuManager : MonoBehaviour
 	{
 		titleText.text = "Main Menu";
 		languageText.text = "Language";
+		playText.text = "Play";
 	}
 
 	public void SetSpanishText()
 	{
 		titleText.text = "Menú principal";
 		languageText.text = "Idioma";
+		playText.text = "Jugar";
+	}
+
+	// The Play button's listener: starts the level.
+	public void PlayGame()
+	{
+		SceneManager.LoadSceneAsync("Level1");
 	}
 }

@@ -40,13 +40,14 @@ public class DayEndTests : GameTest
         // Done on the day before each level day opens that level's scenario.
         Timer.instance.day = Settings.instance.dayLevel2StuffAvailable - 1;
         Timer.instance.TransitionToPurchasing();
-        Assert.Contains("Wi-Fi Sniffers", Screen);
+        Assert.Contains("Network Taps and Wi-Fi Sniffers", Screen);
         Click("Next");
+        Assert.Contains("network taps may appear on your wired network, and Wi-Fi sniffers", Screen);
         Click("OK");
         Assert.DoesNotContain("Wi-Fi Sniffers", Screen);
         Timer.instance.day = Settings.instance.dayLevel3StuffAvailable - 1;
         Timer.instance.TransitionToPurchasing();
-        Assert.Contains("Network Taps", Screen);
+        Assert.Contains("More Taps and Sniffers", Screen);
         Click("Next");
         Click("OK");
 
@@ -88,11 +89,13 @@ public class DayEndTests : GameTest
         Assert.Contains("(bronze star)", screen);
         Assert.DoesNotContain("(silver star)", screen);
         Assert.Contains("Great job!", screen);
-        Assert.True(HostInput.Type("Alice"));
+        // The name field keeps the 10 characters its label allows.
+        Assert.True(HostInput.Type("Alicexxxxxxxx"));
+        Assert.Contains("<input: Alicexxxxx>", Screen);
         Click("Done!");
 
         List<LeaderboardEntryData> board = XML.ParseXML();
-        LeaderboardEntryData entry = board.Single(e => e.name == "Alice");
+        LeaderboardEntryData entry = board.Single(e => e.name == "Alicexxxxx");
         Assert.Equal(total, entry.earnings);
         Assert.Equal(StarLevel.BRONZE, entry.starLevel);
         // Saved among the six built-in entries, after those that earned as much or more.

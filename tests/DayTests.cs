@@ -108,7 +108,9 @@ public class DayTests : GameTest
         StartDay();
         HostInput.Tap(3, 4);
         Assert.Contains("Desktop Computer\nA basic computer with minimal cryptocurrency", Screen);
+        // The panel that has just opened closes on the first click.
         Click("Close");
+        Assert.DoesNotContain("Desktop Computer\n", Screen);
 
         Packet packet = Hide(Send(PacketType.HACKER));
         Assert.Contains("HACKER (packetCover1)", Screen);

@@ -13,7 +13,12 @@ public class MenuTests : GameTest
         Assert.Contains("logoA (logoA)", Screen);
         Wait(12);
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
-        Assert.Contains("Main Menu | Language | [English] | [Español]", Screen);
+        Assert.Contains("Main Menu | [Play] | Language | [English] | [Español]", Screen);
+        // The splash's music goes on through the menu and into the level.
+        Assert.Contains("(sound skiff-all_of_us 0.2)", Screen);
+        Click("Play");
+        Assert.StartsWith("== Level1", Screen);
+        Assert.Contains("(sound skiff-all_of_us 0.2)", Screen);
     }
 
     [Fact]
@@ -21,10 +26,12 @@ public class MenuTests : GameTest
     {
         HostInput.Load("MainMenu");
         Click("Español");
-        Assert.Contains("Menú principal | Idioma", Screen);
+        Assert.Contains("Menú principal | [Jugar] | Idioma", Screen);
         Assert.False(Settings.instance.languageIsEnglish);
         Click("English");
-        Assert.Contains("Main Menu | Language", Screen);
+        Assert.Contains("Main Menu | [Play] | Language", Screen);
         Assert.True(Settings.instance.languageIsEnglish);
+        Click("Play");
+        Assert.Contains("Welcome | Welcome! You run a small network", Screen);
     }
 }

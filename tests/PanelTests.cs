@@ -55,6 +55,17 @@ public class PanelTests : GameTest
         Click("End Game");
         Assert.StartsWith("== MainMenu", Screen);
         Assert.Equal(0, Inventory.GetInventoryTypeCount(ItemType.Desktop));
+
+        // Play starts a new game on an empty field.
+        Click("Play");
+        Assert.Equal(0, Player.balance);
+        Assert.Contains("| Day 1 |", Screen);
+        Assert.DoesNotContain("Desktop Computer (desktop)", Screen);
+        Click("Next");
+        Click("Next");
+        Click("No");
+        Buy("Computers", "Desktop Computer");
+        Assert.Equal(1, Inventory.GetInventoryTypeCount(ItemType.Desktop));
     }
 
     // Issue 8: a revealed packet's Info button opens its pages; closing them lets the day go on.
@@ -91,6 +102,11 @@ public class PanelTests : GameTest
             Assert.DoesNotContain("Worm, page 2", Screen);
             Wait(0.3f);
             Assert.NotEqual(at, worm.gameObject.transform.position);
+
+            // Devices have no info pages.
+            HostInput.Tap(3, 4);
+            Assert.Contains("Desktop Computer\n", Screen);
+            Assert.DoesNotContain("[Info]", Screen);
         }
         finally
         {
@@ -101,13 +117,16 @@ public class PanelTests : GameTest
     [Fact]
     public void SpanishReachesHudShopPanelsAndTutorial()
     {
-        StartLevel();
-        Buy("Computers", "Desktop Computer");
-        Click("Menu");
-        Click("Options");
+        // Chosen in the main menu, the language holds in the level.
+        HostInput.Load("MainMenu");
         Click("Español");
-        Click("Back");
         Click("Jugar");
+        Click("Siguiente");
+        Click("Siguiente");
+        Click("No");
+        Click("Computadoras");
+        Click("Computadora de escritorio");
+        Click("+");
         string screen = Screen;
         Assert.Contains("[Computadoras] (on) | [Redes] | [Software]", screen);
         Assert.Contains("Computadora de escritorio\nUna computadora básica", screen);

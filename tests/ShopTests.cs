@@ -39,7 +39,7 @@ public class ShopTests : GameTest
         Assert.DoesNotContain("Adblocker", Screen);
         Click("Anti-Virus");
         Assert.Contains("Anti-Virus\nSoftware designed to detect and prevent malware", Screen);
-        Assert.Contains("$100 | 0 | [Close] | [Info] | [+]", Screen);
+        Assert.Contains("$100 | 0 | [Close] | [+]", Screen);
     }
 
     [Fact]
@@ -63,7 +63,7 @@ public class ShopTests : GameTest
         Assert.Contains("Looks like you're connected to the internet!", Screen);
         Assert.DoesNotContain("[Ready!] (disabled)", Screen);
         // Past the limit of one router: the count reads MAX, + is gone and its handler refuses.
-        Assert.Contains("$200 | MAX | [Close] | [Info] | [-]", Screen);
+        Assert.Contains("$200 | MAX | [Close] | [-]", Screen);
         GameManager.instance.purchasing.details.incrementButton.onClick.Invoke();
         Assert.Equal(1, Inventory.GetInventoryTypeCount(ItemType.WiredRouter));
         Assert.Equal(1300, Player.balance);
@@ -106,6 +106,12 @@ public class ShopTests : GameTest
         Assert.DoesNotContain("Wired Router (wiredRouter)", Screen);
         Assert.Contains("Status (disconnected)", Screen);
         Assert.Contains("[Ready!] (disabled)", Screen);
+
+        // A returned firewall takes its line with it.
+        Buy("Networking", "Firewall");
+        Assert.Contains("(-3.2,1)\n", Screen);
+        Click("-");
+        Assert.DoesNotContain("(-3.2,1)\n", Screen);
 
         Click("Computers");
         Click("Desktop Computer");

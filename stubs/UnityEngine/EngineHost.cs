@@ -71,27 +71,15 @@ namespace UnityEngine
             }
         }
 
-        public static void Frame()
+        // Runs one frame; true when it ended by loading a scene.
+        public static bool Frame()
         {
             frameCount++;
             now += frameTime;
             mouseUp = clickPending;
             clickPending = false;
 
-            bool again = true;
-            while (again)
-            {
-                again = false;
-                foreach (MonoBehaviour b in behaviours.ToArray())
-                {
-                    if (!b.started && b.awoken && !b.destroyed && b.enabled && b.gameObject.activeInHierarchy)
-                    {
-                        b.started = true;
-                        again = true;
-                        SendMessage(b, "Start");
-                    }
-                }
-            }
+            RunStarts();
 
             foreach (MonoBehaviour b in behaviours.ToArray())
             {
@@ -112,9 +100,30 @@ namespace UnityEngine
 
             mouseUp = false;
             ProcessDestroys();
-            if (pendingScene != null)
+            if (pendingScene == null)
             {
-                LoadScene(pendingScene);
+                return false;
+            }
+            LoadScene(pendingScene);
+            return true;
+        }
+
+        // Starts every active behaviour that has not started yet, as Unity does before it handles input.
+        public static void RunStarts()
+        {
+            bool again = true;
+            while (again)
+            {
+                again = false;
+                foreach (MonoBehaviour b in behaviours.ToArray())
+                {
+                    if (!b.started && b.awoken && !b.destroyed && b.enabled && b.gameObject.activeInHierarchy)
+                    {
+                        b.started = true;
+                        again = true;
+                        SendMessage(b, "Start");
+                    }
+                }
             }
         }
 

@@ -160,7 +160,16 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public string text { get; set; } = "";
+        private string current = "";
+
+        // Text longer than a positive limit is cut to it.
+        public int characterLimit { get; set; }
+
+        public string text
+        {
+            get { return current; }
+            set { current = characterLimit > 0 && value.Length > characterLimit ? value.Substring(0, characterLimit) : value; }
+        }
     }
 
     public class Slider : Selectable
