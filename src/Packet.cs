@@ -96,15 +96,15 @@ public class Packet : ITransmittable, IUpdatable, IModelable
 	/// </summary>
 	public int DetermineBreakageLevel() {
 	
-		// With clickMultiplier 3, clicks 0-2 give ROOT, 3-5 give NEAR and 6 or more give COMPLETE;
-		// HALF is never returned here. A multiplier of 0 gives COMPLETE at once.
+		// With clickMultiplier 3, clicks 0-2 give ROOT, 3-5 give HALF and 6 or more give COMPLETE;
+		// NEAR is never returned here. A multiplier of 0 gives COMPLETE at once.
 		int halfBreakage = clickMultiplier;
 		int fullBreakage = clickMultiplier * 2;
 
 		if (numClicks < halfBreakage) {
 			return (int)BreakageLevel.ROOT;
 		} else if (numClicks < fullBreakage) {
-			return (int)BreakageLevel.NEAR;
+			return (int)BreakageLevel.HALF;
 		} 
 
 		return (int)BreakageLevel.COMPLETE;
@@ -392,10 +392,10 @@ public class Packet : ITransmittable, IUpdatable, IModelable
 		case(PacketType.CURRENCY_SILVER):
 		case(PacketType.CURRENCY_GOLD):
 		case(PacketType.CURRENCY_DIAMOND):
+		case(PacketType.CURRENCY_MALWARE):
 
 			GameManager.instance.AddToStats (this, 1);
-			// currencyValue is added as is; for a tapped packet it is negative but its type is no
-			// longer a currency type, so it does not land in this case.
+			// currencyValue is added as is; for a tapped packet it is negative, so it is a loss.
 			GameManager.instance.ModifyPlayerBalance (this.currencyValue);
 			break;
 		case(PacketType.TROJAN):
@@ -537,8 +537,7 @@ public class Packet : ITransmittable, IUpdatable, IModelable
 			break;
 		}
 
-		// Every packet that reaches its computer is destroyed, including types with no case here,
-		// such as converted malware.
+		// Every packet that reaches its computer is destroyed, including types with no case here.
 		ParticleSystemManager.instance.PlayParticleSystem (this.type, this.gameObject.transform.position, particleBool);
 		shouldDestroy = true;
 	}

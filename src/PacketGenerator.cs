@@ -137,7 +137,7 @@ public class PacketGenerator
         string scientificName = "TR: " + type.ToString();
         string disguisedName = "Cryptocurrency";
         string disguisedNameSpanish = "Criptodivisas";
-        info = new InfoEntry(packetName, disguisedName, desc, disguisedNameSpanish, disguisedNameSpanish, descEs);
+        info = new InfoEntry(packetName, disguisedName, desc, scientificName, disguisedNameSpanish, descEs);
         // The bronze, silver, gold and diamond prototypes below reuse this desc, descEs and info,
         // so those variables must not be changed before them.
         CreatePrototype(type, desc, GetSpawnRate(type), info, seName, null, packetSpeed,

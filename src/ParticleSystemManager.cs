@@ -56,14 +56,14 @@ public class ParticleSystemManager: MonoBehaviour
         psObj.transform.position = position;
 
         psObj.transform.localScale = new Vector3(0.25f, 0.25f, 1);
-        // The root's start size is reduced here and then again in the loop, because
-        // GetComponentsInChildren includes the root itself. The root therefore ends at 1/6.25 of
-        // its size and the children at 1/2.5.
+        // The root's start size is reduced here; GetComponentsInChildren includes the root
+        // itself, so the loop skips it and every system ends at 1/2.5 of its size.
         ps.startSize = ps.startSize/(2.5f);
         ParticleSystem[] particles = psObj.GetComponentsInChildren<ParticleSystem>();
         foreach (ParticleSystem cp in particles)
         {
-           cp.startSize /= 2.5f;
+           if (cp != ps)
+               cp.startSize /= 2.5f;
         }
 
         // Wait until the particle system is done playing before cleaning it up.

@@ -441,6 +441,18 @@ public class Purchasing : MonoBehaviour
     /// </summary>
     private void LoadButtons()
     {
+        // Buttons from an earlier build of the shop are removed before the new ones are made.
+        if (itemButtons != null)
+        {
+            foreach (List<ItemButton> buttons in itemButtons.Values)
+            {
+                foreach (ItemButton button in buttons)
+                {
+                    Destroy(button.gameObject);
+                }
+            }
+        }
+
         itemButtons = new Dictionary<ShopType, List<ItemButton>>();
 
         foreach (ShopType type in Enum.GetValues(typeof(ShopType)))
@@ -700,7 +712,10 @@ public class Purchasing : MonoBehaviour
 
         IPurchasable lastItem = Inventory.inventoryByName[item.name][index];
         ObjectFactory.DestroyItem(lastItem, true);
-        SoundController.instance.PlaySFX(AudioType.COINS_GAINED, 1.0f);
+        if (SoundController.instance != null)
+        {
+            SoundController.instance.PlaySFX(AudioType.COINS_GAINED, 1.0f);
+        }
 
         if (onItemPurchased != null)
         {

@@ -81,7 +81,7 @@ public class SceneController_Splash : MonoBehaviour
         }
 
         yield return new WaitForSeconds(waitUntilNextScene);
-        SceneManager.LoadSceneAsync("MainMenu");
+        SceneManager.LoadSceneAsync(nextScene);
     }
 
     private IEnumerator DisplayLogo(SpriteRenderer sr)

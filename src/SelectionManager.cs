@@ -172,6 +172,7 @@ public class SelectionManager : MonoBehaviour
 
             if(this.destroyButton != null)
             {
+                destroyButton.onClick.RemoveAllListeners();
                 destroyButton.onClick.AddListener(delegate
                 {
                     Destroy();
@@ -269,9 +270,9 @@ public class SelectionManager : MonoBehaviour
         bandwidthBonusText.gameObject.SetActive(true);
         // From here on, Desktop and Laptop items are read as Computer.
         Computer device = itemData as Computer;
-        // For example, a bonus of 3 shows "+3" and a bonus of 0 shows "+0".
+        // For example, a bonus of 3 shows "+3", 0 shows "+0" and -2 shows "-2".
         string bonusSign = (device.bandwidthBonus < 0) ? "-" : "+" ;
-        bandwidthBonusText.text = bonusSign + device.bandwidthBonus.ToString();
+        bandwidthBonusText.text = bonusSign + Mathf.Abs(device.bandwidthBonus).ToString();
         // One icon per level: BRONZE 1, SILVER 2, GOLD 3, DIAMOND 4, NULL none.
         switch(device.currencyLevel)
         {

@@ -13,6 +13,7 @@ public class SoundController : MonoBehaviour
 
     private Queue<AudioSource> availableSpeakers;
     private List<AudioSource> playingSpeakers;
+    private Dictionary<AudioSource, float> speakerVolumeFactors = new Dictionary<AudioSource, float>();
 
     public static SoundController instance;
 
@@ -121,14 +122,14 @@ public class SoundController : MonoBehaviour
     }
 
     /// <summary>
-    /// Only sounds in flight and the movement source change here. Idle pooled sources get their
-    /// volume set in PlaySFX.
+    /// Only sounds in flight, each keeping its per-call factor, and the movement source change
+    /// here. Idle pooled sources get their volume set in PlaySFX.
     /// </summary>
     public void ModifySFXSpeakerVolumes(float newValue)
     {
         foreach (AudioSource speaker in playingSpeakers)
         {
-            speaker.volume = newValue;
+            speaker.volume = speakerVolumeFactors[speaker] * newValue;
         }
         movementSpeaker.volume = newValue;
     }
@@ -193,6 +194,7 @@ public class SoundController : MonoBehaviour
         speaker.clip = SpriteLoader.GetAudioFromName(ConvertEnumToString(type));
         // The per-call factor is multiplied by the setting. For example, 0.5 × 0.8 plays at 0.4.
         speaker.volume = volume * Settings.instance.sfxVolume;
+        speakerVolumeFactors[speaker] = volume;
         StartCoroutine(Play(speaker));
     }
 

@@ -103,7 +103,15 @@ public class XML
             // This reader holds the file open; it is closed on both the success and the error path
             // so the file can be written again later.
             XmlReader reader = XmlReader.Create(xmlPath);
-            xmlDocument.Load(reader);
+            try
+            {
+                xmlDocument.Load(reader);
+            }
+            catch
+            {
+                reader.Close();
+                throw;
+            }
 
             List<LeaderboardEntryData> leaderboardEntryDatas = new List<LeaderboardEntryData>();
             using (XmlReader xmlFileReader = new XmlNodeReader(xmlDocument))
@@ -311,8 +319,8 @@ public class XML
                             GetNodeData("ResponseText", ref element_responseText, xmlFileReader);
                             GetNodeData("ResponseButtonText", ref element_responseButtonText, xmlFileReader);
 
-                            // ResponseText is not cleared between buttons, so a button with no
-                            // ResponseText of its own takes the previous button's response.
+                            // ResponseText is cleared at each button's end, so a button with no
+                            // ResponseText of its own has no response.
                             if (AtNodeEndpoint("Button", xmlFileReader))
                             {
                                 string responseText = null;
@@ -339,6 +347,9 @@ public class XML
                                     }
                                     responsesDict.Add(element_buttonText.Value, buttonResponse);
                                 }
+
+                                element_responseText = null;
+                                element_responseButtonText = null;
                             }
 
                             // The scenario is only stored at its end tag, so it needs an ID and a

@@ -88,7 +88,7 @@ public class DayTests : GameTest
         // Past the tap at (1,3), 14 units from the Internet.
         Wait(7.2f);
         Assert.Contains("CURRENCY_BRONZE (currency_mal)", Screen);
-        Assert.True(Finish() <= 0);
+        Assert.Equal(-50, Finish());
         Assert.Equal(PacketType.CURRENCY_MALWARE, coin.type);
         Assert.Equal(-50, coin.currencyValue);
 
@@ -117,7 +117,7 @@ public class DayTests : GameTest
         Wait(0.5f);
         Vector3 at = packet.gameObject.transform.position;
         HostInput.Tap(at.x, at.y);
-        Assert.Contains("HACKER (packetCover3)", Screen);
+        Assert.Contains("HACKER (packetCover2)", Screen);
         HostInput.Tap(at.x, at.y);
         Assert.Contains("HACKER (hacker)", Screen);
         Assert.DoesNotContain("Hacker\n", Screen);

@@ -71,7 +71,7 @@ public class RuleDataTests : GameTest
     }
 
     [Fact]
-    public void ScenarioXmlSharesResponsesAndToleratesMissingFiles()
+    public void ScenarioXmlKeepsResponsesPerButtonAndToleratesMissingFiles()
     {
         StartLevel();
         string data = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "Data");
@@ -86,11 +86,11 @@ public class RuleDataTests : GameTest
             Assert.Empty(XML.ParseScenarioXML());
 
             File.WriteAllText(custom, "<Scenarios><Scenario><ID>7</ID><Title>T</Title><Page>P</Page>"
-                + "<Button><ButtonText>A</ButtonText><Effects /><ResponseText>Shared</ResponseText><ResponseButtonText>OK</ResponseButtonText></Button>"
+                + "<Button><ButtonText>A</ButtonText><Effects /><ResponseText>Own</ResponseText><ResponseButtonText>OK</ResponseButtonText></Button>"
                 + "<Button><ButtonText>B</ButtonText><Effects><Effect><EffectType>Unknown</EffectType><EffectValue>5</EffectValue></Effect></Effects></Button>"
                 + "</Scenario></Scenarios>");
             Scenario scenario = XML.ParseScenarioXML()[7];
-            Assert.Equal("A:  -> Shared [OK] | B:  -> Shared [OK]", Buttons(scenario.buttonsEnglish));
+            Assert.Equal("A:  -> Own [OK] | B: ", Buttons(scenario.buttonsEnglish));
             Assert.Null(scenario.titleSpanish);
         }
         finally

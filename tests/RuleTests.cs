@@ -118,7 +118,7 @@ public class RuleTests : GameTest
         Packet hacker = Hidden(PacketType.HACKER, 1);
         Assert.Equal("packetCover1", SpriteOf(hacker));
         hacker.HandleClick();
-        Assert.Equal("packetCover3", SpriteOf(hacker));
+        Assert.Equal("packetCover2", SpriteOf(hacker));
         hacker.HandleClick();
         Assert.Equal("hacker", SpriteOf(hacker));
         Assert.False(hacker.isObfuscated);
@@ -135,7 +135,7 @@ public class RuleTests : GameTest
             trojan.HandleClick();
             covers.Add(SpriteOf(trojan));
         }
-        Assert.Equal(new[] { "packetCover1", "packetCover3", "packetCover3", "trojan" }, covers);
+        Assert.Equal(new[] { "packetCover1", "packetCover2", "packetCover2", "trojan" }, covers);
 
         Packet worm = Hidden(PacketType.WORM, 0);
         Assert.Equal("Worm", SpriteOf(worm));

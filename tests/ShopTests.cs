@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 public class ShopTests : GameTest
@@ -27,6 +28,9 @@ public class ShopTests : GameTest
     public void ShopShowsCategoriesDetailsAndLocksLaterItems()
     {
         StartLevel();
+        // The game's reset builds the shop again; only the new buttons stay.
+        Purchasing shop = GameManager.instance.purchasing;
+        Assert.Equal(shop.itemButtons.Values.Sum(buttons => buttons.Count), shop.itemButtonContainerWindow.GetComponentsInChildren<ItemButton>(true).Length);
         Click("Computers");
         Assert.Contains("[Desktop Computer] | [Laptop Computer]", Screen);
         Assert.DoesNotContain("Pro", Screen);
