@@ -156,41 +156,41 @@ public class Timer : MonoBehaviour
         // summary while this tick still sends its packet.
         cycles--;
 
-        int numUndefenseManagers = Inventory.GetInventoryTypeCount(ItemType.Desktop);
-        int numDefenseManagers = Inventory.GetInventoryTypeCount(ItemType.Laptop);
-        bool isValidUndefenseManagerPath = Inventory.GetInventoryTypeCount(ItemType.WiredRouter) > 0 && numUndefenseManagers > 0;
-        bool isValidDefenseManagerPath = Inventory.GetInventoryTypeCount(ItemType.WirelessRouter) > 0 && numDefenseManagers > 0;
+        int numDesktops = Inventory.GetInventoryTypeCount(ItemType.Desktop);
+        int numLaptops = Inventory.GetInventoryTypeCount(ItemType.Laptop);
+        bool isValidDesktopPath = Inventory.GetInventoryTypeCount(ItemType.WiredRouter) > 0 && numDesktops > 0;
+        bool isValidLaptopPath = Inventory.GetInventoryTypeCount(ItemType.WirelessRouter) > 0 && numLaptops > 0;
 
         // Do not generate packets if there are not routers or computers
-        if (!isValidUndefenseManagerPath && !isValidDefenseManagerPath)
+        if (!isValidDesktopPath && !isValidLaptopPath)
         {
             return;
         }
 
-        Path safePath = null;
-        if (isValidUndefenseManagerPath && isValidDefenseManagerPath)
+        Path path = null;
+        if (isValidDesktopPath && isValidLaptopPath)
         {
             // Range with int arguments excludes the maximum, so this is 0 or 1, an even split.
-            int pathSuccess = UnityEngine.Random.Range(0, 2);
-            if (pathSuccess == 0)
+            int roll = UnityEngine.Random.Range(0, 2);
+            if (roll == 0)
             {
-                safePath = PreparePath(ItemType.Desktop);
+                path = PreparePath(ItemType.Desktop);
             }
             else
             {
-                safePath = PreparePath(ItemType.Laptop);
+                path = PreparePath(ItemType.Laptop);
             }
         }
-        else if (isValidUndefenseManagerPath)
+        else if (isValidDesktopPath)
         {
-            safePath = PreparePath(ItemType.Desktop);
+            path = PreparePath(ItemType.Desktop);
         }
-        else if(isValidDefenseManagerPath)
+        else if(isValidLaptopPath)
         {
-            safePath = PreparePath(ItemType.Laptop);
+            path = PreparePath(ItemType.Laptop);
         }
 
-        PacketGenerator.instance.GeneratePacket(safePath, PlayingField.internetPosition, PacketType.NULL);
+        PacketGenerator.instance.GeneratePacket(path, PlayingField.internetPosition, PacketType.NULL);
     }
 
     private bool IsUpdatableObjectCountZero()
@@ -238,8 +238,8 @@ public class Timer : MonoBehaviour
             return;
         }
         // Only move to scenario in one of 3 chances
-        int r = UnityEngine.Random.Range(0, 3);
-        if (r != 0)
+        int roll = UnityEngine.Random.Range(0, 3);
+        if (roll != 0)
             return;
 
         ScenarioManager.instance.LoadRandomScenario();
