@@ -119,7 +119,7 @@ public class PacketGenerator
     private void CreatePacketPrototypes() {
         // Generate packet types.
         packetPrototypes = new Dictionary<PacketType, Packet>();
-        string desc, descEs, seName, seDesc;
+        string desc, descEs, displayName, spanishName;
         PacketType type;
         InfoEntry info;
 
@@ -131,8 +131,8 @@ public class PacketGenerator
             "This particular cryptocurrency comes in three unit types: bronze, silver, and gold, valued at $50, $100, and $150 respectively.";
         descEs = "Una divisa digital que usa cifrado como base para generar y transferir unidades monetarias. " +
             "Esta criptodivisa en particular viene en tres tipos de unidad: bronce, plata y oro, valuadas en $50, $100 y $150 respectivamente.";
-        seName = "$" + GetPacketTypeValue(type).ToString() + " Cryptocoin";
-        seDesc = "$" + GetPacketTypeValue(type).ToString() + " Criptoicono";
+        displayName = "$" + GetPacketTypeValue(type).ToString() + " Cryptocoin";
+        spanishName = "$" + GetPacketTypeValue(type).ToString() + " Criptoicono";
         string packetName = type.ToString();
         string scientificName = "TR: " + type.ToString();
         string disguisedName = "Cryptocurrency";
@@ -140,32 +140,32 @@ public class PacketGenerator
         info = new InfoEntry(packetName, disguisedName, desc, scientificName, disguisedNameSpanish, descEs);
         // The bronze, silver, gold and diamond prototypes below reuse this desc, descEs and info,
         // so those variables must not be changed before them.
-        CreatePrototype(type, desc, GetSpawnRate(type), info, seName, null, packetSpeed,
-            0, 1, seDesc, descEs);
+        CreatePrototype(type, desc, GetSpawnRate(type), info, displayName, null, packetSpeed,
+            0, 1, spanishName, descEs);
 
         type = PacketType.CURRENCY_BRONZE;
-        seName = "$" + GetPacketTypeValue(type).ToString() + " Cryptocoin";
-        seDesc = "$" + GetPacketTypeValue(type).ToString() + " Criptoicono";
-        CreatePrototype(type, desc, GetSpawnRate(type), info, seName, "currency_bronze", packetSpeed,
-            0, 1, seDesc, descEs);
+        displayName = "$" + GetPacketTypeValue(type).ToString() + " Cryptocoin";
+        spanishName = "$" + GetPacketTypeValue(type).ToString() + " Criptoicono";
+        CreatePrototype(type, desc, GetSpawnRate(type), info, displayName, "currency_bronze", packetSpeed,
+            0, 1, spanishName, descEs);
 
         type = PacketType.CURRENCY_SILVER;
-        seName = "$" + GetPacketTypeValue(type).ToString() + " Cryptocoin";
-        seDesc = "$" + GetPacketTypeValue(type).ToString() + " Criptoicono";
-        CreatePrototype(type, desc, GetSpawnRate(type), info, seName, "currency_silver", packetSpeed,
-            0, 1, seDesc, descEs);
+        displayName = "$" + GetPacketTypeValue(type).ToString() + " Cryptocoin";
+        spanishName = "$" + GetPacketTypeValue(type).ToString() + " Criptoicono";
+        CreatePrototype(type, desc, GetSpawnRate(type), info, displayName, "currency_silver", packetSpeed,
+            0, 1, spanishName, descEs);
 
         type = PacketType.CURRENCY_GOLD;
-        seName = "$" + GetPacketTypeValue(type).ToString() + " Cryptocoin";
-        seDesc = "$" + GetPacketTypeValue(type).ToString() + " Criptoicono";
-        CreatePrototype(type, desc, GetSpawnRate(type), info, seName, "currency_gold", packetSpeed,
-            0, 1, seDesc, descEs);
+        displayName = "$" + GetPacketTypeValue(type).ToString() + " Cryptocoin";
+        spanishName = "$" + GetPacketTypeValue(type).ToString() + " Criptoicono";
+        CreatePrototype(type, desc, GetSpawnRate(type), info, displayName, "currency_gold", packetSpeed,
+            0, 1, spanishName, descEs);
 
         type = PacketType.CURRENCY_DIAMOND;
-        seName = "$" + GetPacketTypeValue(type).ToString() + " Cryptocoin";
-        seDesc = "$" + GetPacketTypeValue(type).ToString() + " Criptoicono";
-        CreatePrototype(type, desc, GetSpawnRate(type), info, seName, "currency_diamond", packetSpeed,
-            0, 1, seDesc, descEs);
+        displayName = "$" + GetPacketTypeValue(type).ToString() + " Cryptocoin";
+        spanishName = "$" + GetPacketTypeValue(type).ToString() + " Criptoicono";
+        CreatePrototype(type, desc, GetSpawnRate(type), info, displayName, "currency_diamond", packetSpeed,
+            0, 1, spanishName, descEs);
 
         type = PacketType.WORM;
         desc = "A program that copies itself quickly and sends itself to as many network-connected devices as possible. " +
@@ -176,74 +176,74 @@ public class PacketGenerator
         string scientificNameW = "TR: " + type.ToString();
         string disguisedNameW = "Duplicator";
         string disguisedNameSpanishW = "Duplicador";
-        seName = "Worm";
-        seDesc = "Gusano";
+        displayName = "Worm";
+        spanishName = "Gusano";
         info = new InfoEntry(packetNameW, disguisedNameW, desc, scientificNameW, disguisedNameSpanishW, descEs);
         // An offspring value of 1 gives the worm a single further copy.
-        CreatePrototype(type, desc, GetSpawnRate(type), info, seName, "Worm", packetSpeed,
-            1, 1, seDesc, descEs);
+        CreatePrototype(type, desc, GetSpawnRate(type), info, displayName, "Worm", packetSpeed,
+            1, 1, spanishName, descEs);
 
         type = PacketType.TROJAN;
         string packetNameT = type.ToString();
         string scientificNameT = "TR: " + type.ToString();
         string disguisedNameT = "The Hidden Threat";
         string disguisedNameSpanishT = "La amenaza oculta";
-        seName = "Trojan";
-        seDesc = "Caballo de Troya";
+        displayName = "Trojan";
+        spanishName = "Caballo de Troya";
         desc = "This type of malware is named after the historic \"Trojan Horse\", which is famous for hiding a threatening payload inside of something " +
             "that looks harmless. After the target allows the seemingly harmless object past their defenses, the hidden threat may then attack the system.";
         descEs = "Este tipo de software malicioso lleva el nombre del histórico “caballo” que fue famoso por usarse para esconder una amenaza adentro " +
 			"de algo de apariencia inofensiva. Después de que el objetivo permite que este objeto aparentemente inofensivo pase sus defensas, la amenaza " +
 			"oculta puede atacar el sistema.";
         info = new InfoEntry(packetNameT, disguisedNameT, desc, scientificNameT, disguisedNameSpanishT, descEs);
-        CreatePrototype(type, desc, GetSpawnRate(type), info, seName, "trojan", packetSpeed,
-            0, 1, seDesc, descEs);
+        CreatePrototype(type, desc, GetSpawnRate(type), info, displayName, "trojan", packetSpeed,
+            0, 1, spanishName, descEs);
 
         type = PacketType.HACKER;
         string packetNameH = type.ToString();
         string scientificNameH = "TR: " + type.ToString();
         string disguisedNameH = "Human Attacker (Black Hat)";
         string disguisedNameSpanishH = "Atacante humano (Sombrero negro)";
-        seName = "Hacker";
-        seDesc = "Pirata informático";
+        displayName = "Hacker";
+        spanishName = "Pirata informático";
         desc = "Some hackers work to help improve network security or to perform normally unintended tasks. This “black hat” hacker is malicious " +
             "and is attempting to access your system. Steals $500 from your account when able to successfully hack into your systems.";
         descEs = "Algunos piratas informáticos trabajan para ayudar a mejorar la seguridad de una red o para realizar tareas normalmente sin " +
             "planificación. Este pirata informático de \"sombrero negro\" tiene mala intención y intentará acceder a tu sistema. Roba $500 de tu cuenta cuando " +
             "logra acceder ilegalmente a tus sistemas.";
         info = new InfoEntry(packetNameH, disguisedNameH, desc, scientificNameH, disguisedNameSpanishH, descEs);
-        CreatePrototype(type, desc, GetSpawnRate(type), info, seName, "hacker", packetSpeed,
-            0, 1, seDesc, descEs);
+        CreatePrototype(type, desc, GetSpawnRate(type), info, displayName, "hacker", packetSpeed,
+            0, 1, spanishName, descEs);
 
         type = PacketType.ADWARE;
         string packetNameA = type.ToString();
         string scientificNameA = "TR: " + type.ToString();
         string disguisedNameA = "Persistent Advertising Nuisance";
         string disguisedNameSpanishA = "Publicidades molestas persistentes";
-        seName = "Adware";
-        seDesc = "Software de publicidad";
+        displayName = "Adware";
+        spanishName = "Software de publicidad";
         desc = "Disrupts normal operation of the device by generating advertisements, often as pop-up windows. On the internet, some advertisements may " +
             "have code embedded within them that runs or installs a program without the knowledge or consent of the user.";
         descEs = "Afecta el funcionamiento normal del dispositivo al generar publicidades, generalmente usando ventanas emergentes. " +
 			"En Internet, algunas publicidades pueden incluir un código que ejecuta o instala un programa sin que el usuario lo sepas o lo autorice.";
         info = new InfoEntry(packetNameA, disguisedNameA, desc, scientificNameA, disguisedNameSpanishA, descEs);
-        CreatePrototype(type, desc, GetSpawnRate(type), info, seName, "adware", packetSpeed,
-            0, 1, seDesc, descEs);
+        CreatePrototype(type, desc, GetSpawnRate(type), info, displayName, "adware", packetSpeed,
+            0, 1, spanishName, descEs);
 
         type = PacketType.RANSOMWARE;
         string packetNameR = type.ToString();
         string scientificNameR = "TR: " + type.ToString();
         string disguisedNameR = "Malicious File Encryptor";
         string disguisedNameSpanishR = "Cifrado malicioso de archivos";
-        seName = "Ransomware";
-        seDesc = "Software de restricción de acceso";
+        displayName = "Ransomware";
+        spanishName = "Software de restricción de acceso";
         desc = "Encrypts your files and makes them inaccessible to you. Most forms of ransomware will destroy your files if you don't pay the fee. " +
             "This form of ransomware discovers cryptocurrency accounts and extracts the fee automatically.";
         descEs = "Cifra tus archivos y evita que tú tengas acceso a ellos. La mayoría de los tipos de software de restricción de acceso destruirán tus archivos " +
             "si no pagas una tarifa. Esta forma de software de restricción de acceso descubre cuentas de criptodivisas y extrae la tarifa automáticamente.";
         info = new InfoEntry(packetNameR, disguisedNameR, desc, scientificNameR, disguisedNameSpanishR, descEs);
-        CreatePrototype(type, desc, GetSpawnRate(type), info, seName, "Ransomware", packetSpeed,
-            0, 1, seDesc, descEs);
+        CreatePrototype(type, desc, GetSpawnRate(type), info, displayName, "Ransomware", packetSpeed,
+            0, 1, spanishName, descEs);
     }
 
 
@@ -294,18 +294,18 @@ public class PacketGenerator
         // Add the current object's position.
         nextPath.Enqueue(currentItem.gameObject.transform.position);
         // Try to find a device.
-        IPurchasable desktop = Inventory.GetRandomInventoryItemOfType(ItemType.Laptop, currentItem);
-        IPurchasable laptop = Inventory.GetRandomInventoryItemOfType(ItemType.Desktop, currentItem);
+        IPurchasable laptop = Inventory.GetRandomInventoryItemOfType(ItemType.Laptop, currentItem);
+        IPurchasable desktop = Inventory.GetRandomInventoryItemOfType(ItemType.Desktop, currentItem);
         // Randomize so we don't favor one over the other all the time.
         IPurchasable nextDevice;
         // A fair coin decides which device type is tried first, and the other type is the
         // fallback.
         if (Random.Range(0, 2) == 0) {
-            if (desktop != null) {
-                nextDevice = desktop;
-            }
-            else if (laptop != null) {
+            if (laptop != null) {
                 nextDevice = laptop;
+            }
+            else if (desktop != null) {
+                nextDevice = desktop;
             }
             else {
                 // There are no devices, just ignore it.
@@ -313,11 +313,11 @@ public class PacketGenerator
             }
         }
         else {
-            if (laptop != null) {
-                nextDevice = laptop;
-            }
-            else if (desktop != null) {
+            if (desktop != null) {
                 nextDevice = desktop;
+            }
+            else if (laptop != null) {
+                nextDevice = laptop;
             }
             else {
                 // There are no devices, just ignore it.
@@ -365,13 +365,12 @@ public class PacketGenerator
             }
         }
         // Finally, position above the device.
-        Vector3 destination;
-        destination = currentItem == null ? PlayingField.internetPosition : currentItem.gameObject.transform.position;
+        Vector3 initialPosition = currentItem == null ? PlayingField.internetPosition : currentItem.gameObject.transform.position;
         nextPath.Enqueue(nextDevice.gameObject.transform.position);
         Path path = new Path(nextPath, nextDevice);
         // Each copy carries one less remaining offspring than its parent and keeps the parent's
         // currency value.
-        GeneratePacket(path, destination, PacketType.WORM, currentPacket.offspringRemaining - 1, currentPacket.currencyValue);
+        GeneratePacket(path, initialPosition, PacketType.WORM, currentPacket.offspringRemaining - 1, currentPacket.currencyValue);
     }
 
     /// <summary>
