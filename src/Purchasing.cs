@@ -85,8 +85,7 @@ public class Purchasing : MonoBehaviour
         gameObject.SetActive(active);
         // ShowItemsOfType indexes itemButtons by type, which holds no NULL key, so it is asked to
         // show buttons only when a real category is selected.
-        bool b = (currentShopType != ShopType.NULL);
-        ShowItemsOfType(currentShopType, b);
+        ShowItemsOfType(currentShopType, currentShopType != ShopType.NULL);
     }
 
     /// <summary>
@@ -144,9 +143,9 @@ public class Purchasing : MonoBehaviour
     /// </summary>
     private void UpdateBandwidth()
     {
-        int cpu = Settings.instance.baseCycles;
+        int cycles = Settings.instance.baseCycles;
 
-        cpu += Player.bonusCycles;
+        cycles += Player.bonusCycles;
 
         if (Inventory.nameToTypeMap == null)
         {
@@ -159,12 +158,12 @@ public class Purchasing : MonoBehaviour
             {
                 // Every Desktop or Laptop name in the type map must be a Computer prototype here,
                 // otherwise the cast yields null.
-                Computer ctPrototype = (itemPrototypes[name] as Computer);
-                cpu += (Inventory.GetInventoryNameCount(name) * ctPrototype.bandwidthBonus);
+                Computer computerPrototype = itemPrototypes[name] as Computer;
+                cycles += Inventory.GetInventoryNameCount(name) * computerPrototype.bandwidthBonus;
             }
         }
 
-        Timer.instance.cycles = cpu;
+        Timer.instance.cycles = cycles;
     }
 
     /// <summary>
@@ -197,9 +196,9 @@ public class Purchasing : MonoBehaviour
     /// Only computer prototypes observe purchases and returns; router and software prototypes are
     /// not subscribed.
     /// </summary>
-    private void CreateComputerPrototype(ItemType type, string name, int cost, int purchaseLimit, string description, CurrencyLevel cLevel, int bandwidthBonus, string spanishName, string spanishDescription)
+    private void CreateComputerPrototype(ItemType type, string name, int cost, int purchaseLimit, string description, CurrencyLevel currencyLevel, int bandwidthBonus, string spanishName, string spanishDescription)
     {
-        Computer newComputerModel = ObjectFactory.CreateComputerModel(type, name, cost, purchaseLimit, description, cLevel, bandwidthBonus, spanishName, spanishDescription);
+        Computer newComputerModel = ObjectFactory.CreateComputerModel(type, name, cost, purchaseLimit, description, currencyLevel, bandwidthBonus, spanishName, spanishDescription);
         RegisterPurchaseChangeObserver(newComputerModel.HandleInventoryChanged);
         // Dictionary.Add throws on a repeated name, so every prototype name must be unique.
         itemPrototypes.Add(newComputerModel.name, newComputerModel);
@@ -470,7 +469,6 @@ public class Purchasing : MonoBehaviour
             {
                 GameObject itemButtonGO = Instantiate(itemButtonPrefab);
                 ItemButton itemButton = itemButtonGO.GetComponent<ItemButton>();
-                IPurchasable itemData = item;
                 ShopType shopType = ShopType.NULL;
 
                 // This is an exact runtime-type comparison. Only Computer and Router map to their
@@ -489,7 +487,7 @@ public class Purchasing : MonoBehaviour
                 }
 
                 itemButton.shopType = shopType;
-                itemButton.Initialize(itemData);
+                itemButton.Initialize(item);
                 itemButton.AddListener(SetItemDetailsWindow);
                 itemButton.AddListener(Tutorial.instance.HandleItemButtonClicked);
                 // Passing false keeps the prefab's local layout under the container. The
@@ -599,7 +597,7 @@ public class Purchasing : MonoBehaviour
         }
 
         // Software needs a computer to be installed on.
-        if ((Inventory.GetSoftwareTypeFromItemType(item.type)) != SoftwareType.NULL) {
+        if (Inventory.GetSoftwareTypeFromItemType(item.type) != SoftwareType.NULL) {
             // Each software type is capped at the number of owned desktops plus laptops. For
             // example, with 3 computers a fourth Anti-Virus is refused. This refusal is silent,
             // unlike the checks above.
@@ -658,55 +656,55 @@ public class Purchasing : MonoBehaviour
 
         if (item.type == ItemType.AntiVirus)
         {
-            IPurchasable iPurchasableToUpdate = Inventory.GetComputerWithSoftware(SoftwareType.AntiVirus, null);
-            if (iPurchasableToUpdate != null)
+            IPurchasable host = Inventory.GetComputerWithSoftware(SoftwareType.AntiVirus, null);
+            if (host != null)
             {
-                if (iPurchasableToUpdate.type == ItemType.Laptop)
+                if (host.type == ItemType.Laptop)
                 {
                     // Software on a laptop is indexed eight places past its host's instanceID. The
                     // 8 matches the desktop purchase limit set in CreateItemPrototypes.
-                    index = (iPurchasableToUpdate.instanceID + 8);
+                    index = host.instanceID + 8;
                 }
                 else
                 {
-                    index = iPurchasableToUpdate.instanceID;
+                    index = host.instanceID;
                 }
 
-                iPurchasableToUpdate.RemoveSoftware(SoftwareType.AntiVirus);
+                host.RemoveSoftware(SoftwareType.AntiVirus);
             }
         }
         else if (item.type == ItemType.DataBackup)
         {
-            IPurchasable iPurchasableToUpdate = Inventory.GetComputerWithSoftware(SoftwareType.DataBackup, null);
-            if (iPurchasableToUpdate != null)
+            IPurchasable host = Inventory.GetComputerWithSoftware(SoftwareType.DataBackup, null);
+            if (host != null)
             {
-                if (iPurchasableToUpdate.type == ItemType.Laptop)
+                if (host.type == ItemType.Laptop)
                 {
-                    index = (iPurchasableToUpdate.instanceID + 8);
+                    index = host.instanceID + 8;
                 }
                 else
                 {
-                    index = iPurchasableToUpdate.instanceID;
+                    index = host.instanceID;
                 }
 
-                iPurchasableToUpdate.RemoveSoftware(SoftwareType.DataBackup);
+                host.RemoveSoftware(SoftwareType.DataBackup);
             }
         }
         else if (item.type == ItemType.Adblock)
         {
-            IPurchasable iPurchasableToUpdate = Inventory.GetComputerWithSoftware(SoftwareType.Adblock, null);
-            if (iPurchasableToUpdate != null)
+            IPurchasable host = Inventory.GetComputerWithSoftware(SoftwareType.Adblock, null);
+            if (host != null)
             {
-                if (iPurchasableToUpdate.type == ItemType.Laptop)
+                if (host.type == ItemType.Laptop)
                 {
-                    index = (iPurchasableToUpdate.instanceID + 8);
+                    index = host.instanceID + 8;
                 }
                 else
                 {
-                    index = iPurchasableToUpdate.instanceID;
+                    index = host.instanceID;
                 }
 
-                iPurchasableToUpdate.RemoveSoftware(SoftwareType.Adblock);
+                host.RemoveSoftware(SoftwareType.Adblock);
             }
         }
 
