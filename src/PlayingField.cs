@@ -6,7 +6,6 @@ using System;
 public class PlayingField : MonoBehaviour
 {
 	public static PlayingField instance;
-	private static Texture dashedLineTexture;
 	public static VectorLine line_InternetToIntrusionDetectionSystem;
     public static VectorLine line_InternetToFirewall;
     public static VectorLine line_InternetToWiredRouter;
@@ -111,8 +110,8 @@ public class PlayingField : MonoBehaviour
 	private static Vector3 GenerateComputerPosition(ItemType type, int numberOfComputerType)
 	{
 		Vector3 newPosition = baseDesktopPosition;
-		int verticalSpacing = 4;
-		if (numberOfComputerType >= verticalSpacing)
+		int computersPerRow = 4;
+		if (numberOfComputerType >= computersPerRow)
 		{
 			newPosition.y -= 2;
 		}
@@ -122,7 +121,7 @@ public class PlayingField : MonoBehaviour
 			newPosition.y *= -1;
 		}
 
-		newPosition.x += 1.5f * (numberOfComputerType % verticalSpacing);
+		newPosition.x += 1.5f * (numberOfComputerType % computersPerRow);
 		return newPosition;
 	}
 
@@ -263,16 +262,12 @@ public class PlayingField : MonoBehaviour
         internetObj.AddComponent<BoxCollider2D>();
 		Model model = internetObj.AddComponent<Model>();
         string description = "A global communications network that enables computers to share data. Source of external data packets, including cryptocurrency and cyber threats. The number represents the number of data packets that can be delivered in a unit of time (a day, for example).";
-        string name = "Internet";
+        string spanishName = "Internet";
         string descriptionSpanish = "Una red de comunicación global que permite a las computadoras compartir datos. Fuente de paquetes de datos externos, incluyendo criptodivisas y ciberamenazas. El número que se muestra representa la cantidad de paquetes de datos que pueden entregarse en una unidad de tiempo (por ejemplo, un día).";
-		model.data = ObjectFactory.CreateRouterModel(ItemType.Internet, internetObj.name, 0, 0,description, name, descriptionSpanish);
-		IPurchasable item = model.data as IPurchasable;
-		item.icon = SpriteLoader.GetSpriteFromName("Internet");
-		model.data = item;
-		model.ToString();
-
-		internet = (Router)model.data;
+		internet = ObjectFactory.CreateRouterModel(ItemType.Internet, internetObj.name, 0, 0, description, spanishName, descriptionSpanish);
+		internet.icon = SpriteLoader.GetSpriteFromName("Internet");
 		internet.gameObject = internetObj;
+		model.data = internet;
 		
 
 		// Eight slots each for desktops and laptops, and one fixed slot for each network device.
@@ -297,7 +292,7 @@ public class PlayingField : MonoBehaviour
 	{
 		List<Vector3> positions = new List<Vector3>();
 		ItemType type = item.type;
-        IPurchasable router;
+        IPurchasable computer;
 
 		switch (type)
 		{
@@ -376,13 +371,13 @@ public class PlayingField : MonoBehaviour
 				// Software goes onto a computer that lacks it. Returns Vector3.down when every
 				// computer already has it.
 				SoftwareType softwareType = Inventory.GetSoftwareTypeFromItemType(type);
-				router = Inventory.GetComputerWithoutSoftware(softwareType);
-				if (router == null)
+				computer = Inventory.GetComputerWithoutSoftware(softwareType);
+				if (computer == null)
 				{
 					return Vector3.down;
 				}
 
-				return router.gameObject.transform.position;
+				return computer.gameObject.transform.position;
 
 			default:
 				break;
