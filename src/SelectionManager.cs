@@ -350,7 +350,7 @@ public class SelectionManager : MonoBehaviour
         bool hasInsufficientFunds = playerBalance < itemPurchasingData.cost;
         // The sell button shows only when at least one is owned and DetermineDecrementability
         // returns true.
-        bool hasItemsInInventory = inventoryCount <= 0 || !DetermineDecrementability() ? false : true;
+        bool hasItemsInInventory = inventoryCount > 0 && DetermineDecrementability();
         bool hasReachedPurchaseLimit = Purchasing.instance.GetPurchaseLimit(itemPurchasingData.name) <= inventoryCount;
         
         // Either condition hides the buy button and swaps the panel to the sunken grey look.
@@ -369,7 +369,6 @@ public class SelectionManager : MonoBehaviour
             itemDetailContainer.color = GameManager.purchaseGreen;
         }
 
-        DetermineDecrementability();
         if (hasItemsInInventory)
         {
             decrementButton.interactable = true;
