@@ -14,7 +14,7 @@ public class ReactiveText : Text
 
 	public Color normalColor;
 
-	void Start()
+	protected override void Start()
 	{
 		base.Start ();
 		ticksRemaining = 0;
@@ -78,13 +78,13 @@ public class ReactiveText : Text
         yield return null;
     }
 
-    private void React(string newText, IEnumerator ColorChangingFunction)
+    private void React(string newText, IEnumerator colorChangingFunction)
     {
         StopAllCoroutines();
         // InflateText must start first, because it sets isChanging before its first yield.
         // TextColorFlash would exit at once if isChanging were still false.
         StartCoroutine(InflateText(newText));
-        StartCoroutine(ColorChangingFunction);
+        StartCoroutine(colorChangingFunction);
         SetText(newText);
         ticksRemaining = ticksToDeflate;
     }

@@ -230,9 +230,9 @@ public class Tutorial : MonoBehaviour
                 {
                     // Once a needed item is selected, all item highlights in the tab go off and
                     // the highlight passes to the increment button.
-                    foreach (ItemButton itemButtons in GameManager.instance.purchasing.itemButtons[shoppingCategory])
+                    foreach (ItemButton itemButton in GameManager.instance.purchasing.itemButtons[shoppingCategory])
                     {
-                        itemButtons.StopHighlighting();
+                        itemButton.StopHighlighting();
                     }
 
                     // set the delegate linked to the purchase final button
@@ -276,7 +276,7 @@ public class Tutorial : MonoBehaviour
 
         foreach (ItemButton button in GameManager.instance.purchasing.itemButtons[type])
         {
-            bool shoulHighlight = false;
+            bool shouldHighlight = false;
 
             if (validItems != null)
             {
@@ -284,14 +284,14 @@ public class Tutorial : MonoBehaviour
                 {
                     if (button.itemData.type == itemType && Inventory.GetInventoryTypeCount(itemType) < validItems[itemType])
                     {
-                        shoulHighlight = true;
+                        shouldHighlight = true;
 
                         break;
                     }
                 }
             }
 
-            if (highlightActive && shoulHighlight)
+            if (highlightActive && shouldHighlight)
             {
                 button.StartHighlighting();
             }
@@ -346,7 +346,7 @@ public class Tutorial : MonoBehaviour
         }
     }
 
-    private void CompletePhase(int phaseIndex, Action<int> NextPhaseFunction)
+    private void CompletePhase(int phaseIndex, Action<int> nextPhaseFunction)
     {
         tutorialPhases[phaseIndex].completed = true;
         StopAllHighlights();
@@ -354,9 +354,9 @@ public class Tutorial : MonoBehaviour
         // remain, -1 keeps the tutorial highlights off.
         int index = GetIndexOfFirstIncompletePhase();
 
-        if (NextPhaseFunction != null && index >= 0)
+        if (nextPhaseFunction != null && index >= 0)
         {
-            NextPhaseFunction(index);
+            nextPhaseFunction(index);
         }
     }
 
