@@ -15,6 +15,3 @@ public enum ScenarioType
 	SnifferBounty = 8,
 	TapBounty = 9
 }
-
-// XML.cs names this namespace; nothing in it is needed.
-namespace Enums { }

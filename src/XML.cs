@@ -1,12 +1,10 @@
 using Containers;
-using Enums;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using System.Xml.Linq;
 using UnityEngine;
-using Random = System.Random;
 
 /// <summary>
 /// Reads and writes the game's xml data: the leaderboard, which is saved to the game directory,
@@ -176,7 +174,7 @@ public class XML
             return leaderboardEntryDatas;
         }
 
-        catch (FileNotFoundException f)
+        catch (FileNotFoundException)
         {
             List<LeaderboardEntryData> leaderboardEntryDatas = new List<LeaderboardEntryData>();
             leaderboardEntryDatas.Add(new LeaderboardEntryData(1, "Grace H.", 2400, StarLevel.SILVER));
@@ -251,10 +249,10 @@ public class XML
                         
                         List<string> entries = new List<string>(); // the text pages of the scenario
 
-                        Dictionary<string, Dictionary<Action<int>, int>> dict = new Dictionary<string, Dictionary<Action<int>, int>>();
+                        Dictionary<string, Dictionary<Action<int>, int>> effectsByButtonText = new Dictionary<string, Dictionary<Action<int>, int>>();
                         ScenarioButtonResponse buttonResponse;
 
-                        Dictionary<string, ScenarioButtonResponse> responsesDict = null;
+                        Dictionary<string, ScenarioButtonResponse> responsesByButtonText = null;
 
                         // Like the leaderboard parser, this inner loop reads to the end of the
                         // document and handles every following Scenario itself, which is why
@@ -266,10 +264,10 @@ public class XML
                             if (AtNodeStartpoint("Scenario", xmlFileReader))
                             {
                                 entries = new List<string>();
-                                dict = new Dictionary<string, Dictionary<Action<int>, int>>();
+                                effectsByButtonText = new Dictionary<string, Dictionary<Action<int>, int>>();
 
                                 buttonResponse = null;
-                                responsesDict = null;
+                                responsesByButtonText = null;
 
                                 element_id = null;
                                 element_title = null;
@@ -297,7 +295,7 @@ public class XML
                             // the same text in a scenario make Add throw.
                             if (AtNodeStartpoint("Effects", xmlFileReader))
                             {
-                                dict.Add(element_buttonText.Value, new Dictionary<Action<int>, int>());
+                                effectsByButtonText.Add(element_buttonText.Value, new Dictionary<Action<int>, int>());
                             }
 
                             GetNodeData("EffectType", ref element_effectType, xmlFileReader);
@@ -312,7 +310,7 @@ public class XML
                                 if(action != null)
                                 {
                                     int effectValue = XmlConvert.ToInt32(element_effectValue.Value);
-                                    dict[element_buttonText.Value].Add(action, effectValue);
+                                    effectsByButtonText[element_buttonText.Value].Add(action, effectValue);
                                 }
                             }
 
@@ -341,11 +339,11 @@ public class XML
                                     // The response uses the scenario title; the empty second
                                     // argument is passed as is.
                                     buttonResponse = new ScenarioButtonResponse(element_title.Value, "", responseText, responseButtonText);
-                                    if (responsesDict == null)
+                                    if (responsesByButtonText == null)
                                     {
-                                        responsesDict = new Dictionary<string, ScenarioButtonResponse>();
+                                        responsesByButtonText = new Dictionary<string, ScenarioButtonResponse>();
                                     }
-                                    responsesDict.Add(element_buttonText.Value, buttonResponse);
+                                    responsesByButtonText.Add(element_buttonText.Value, buttonResponse);
                                 }
 
                                 element_responseText = null;
@@ -369,7 +367,7 @@ public class XML
 
                                 // Buttons are built per language, with their own effect and
                                 // response maps.
-                                List<ScenarioButton> buttons = ScenarioManager.instance.CreateScenarioButtons(dict, responsesDict);
+                                List<ScenarioButton> buttons = ScenarioManager.instance.CreateScenarioButtons(effectsByButtonText, responsesByButtonText);
 
                                 if (isSpanish)
                                 {
