@@ -48,7 +48,7 @@ public class ParticleSystemManager: MonoBehaviour
     }
 
     private IEnumerator PlayParticleSystem(GameObject particlePrefab, Vector3 position) {
-        GameObject psObj = Instantiate(particlePrefab) as GameObject;
+        GameObject psObj = Instantiate(particlePrefab);
         ParticleSystem ps = psObj.GetComponent<ParticleSystem> ();   
         ps.Stop (true);
         ps.playOnAwake = false;
@@ -58,7 +58,7 @@ public class ParticleSystemManager: MonoBehaviour
         psObj.transform.localScale = new Vector3(0.25f, 0.25f, 1);
         // The root's start size is reduced here; GetComponentsInChildren includes the root
         // itself, so the loop skips it and every system ends at 1/2.5 of its size.
-        ps.startSize = ps.startSize/(2.5f);
+        ps.startSize = ps.startSize / 2.5f;
         ParticleSystem[] particles = psObj.GetComponentsInChildren<ParticleSystem>();
         foreach (ParticleSystem cp in particles)
         {

@@ -79,7 +79,7 @@ public class Statistic : MonoBehaviour {
         this.numSuccesses = numSuccesses;
         // 3 successes in 4 attempts give 75. With zero attempts this is a float 0/0, not an
         // exception, and UpdateText shows "N/A" instead.
-        this.percentage = ((float)numSuccesses / (float) numAttempts) * 100f;
+        this.percentage = ((float)numSuccesses / numAttempts) * 100f;
         this.totalValue = this.numSuccesses * baseUnitValue;
         UpdateText();
     }

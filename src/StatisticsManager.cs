@@ -144,23 +144,23 @@ public class StatisticsManager : MonoBehaviour {
     // for currency
     public void AddStatistic(PacketType type, Sprite icon, string name, string spanishName, int quantity, int value) {
         GameObject statObj = Instantiate(statisticPrefab);
-        Statistic statObjComponent = statObj.GetComponent<Statistic>();
-        statObjComponent.Initialize(icon, name, spanishName, quantity, value);
+        Statistic statistic = statObj.GetComponent<Statistic>();
+        statistic.Initialize(icon, name, spanishName, quantity, value);
 		// false keeps the prefab's local layout instead of preserving its world position under the
 		// container.
 		statObj.transform.SetParent(currencyStatsContainer.transform, false);
 		// Put the object into a dictionary
-        data.Add(type, statObjComponent);
+        data.Add(type, statistic);
     }
 
     // for malware
     public void AddStatistic(PacketType type, Sprite icon, string name, string spanishName, int attempts, int successes, int value) {
         GameObject statObj = Instantiate(statisticPrefab);
-        Statistic statObjComponent = statObj.GetComponent<Statistic>();
-        statObjComponent.Initialize(icon, name, spanishName, attempts, successes, value);
+        Statistic statistic = statObj.GetComponent<Statistic>();
+        statistic.Initialize(icon, name, spanishName, attempts, successes, value);
         statObj.transform.SetParent(malwareStatsContainer.transform, false);
         // Put the object into a dictionary
-        data.Add(type, statObjComponent);
+        data.Add(type, statistic);
     }
 
     public void ClearAllStats() {
@@ -179,11 +179,7 @@ public class StatisticsManager : MonoBehaviour {
     public int GetTotal() {
         int total = 0;
         foreach (Statistic stat in data.Values) {
-            if (stat.type == StatisticType.Currency) {
-                total += stat.totalValue;
-            } else {
-                total += stat.totalValue;
-            }
+            total += stat.totalValue;
         }
         return total;
     }
@@ -256,19 +252,19 @@ public class StatisticsManager : MonoBehaviour {
         if (data.ContainsKey(PacketType.HACKER)) {
             malwareStat = data[PacketType.HACKER];
             // Blocked attempts are attempts minus successes, capped at 10 per type.
-            pointValue += Mathf.RoundToInt(Mathf.Clamp((malwareStat.numAttempts - malwareStat.numSuccesses), 0, 10));
+            pointValue += Mathf.Clamp(malwareStat.numAttempts - malwareStat.numSuccesses, 0, 10);
         }
         if (data.ContainsKey(PacketType.WORM)) {
             malwareStat = data[PacketType.WORM];
-            pointValue += Mathf.RoundToInt(Mathf.Clamp((malwareStat.numAttempts - malwareStat.numSuccesses), 0, 10));
+            pointValue += Mathf.Clamp(malwareStat.numAttempts - malwareStat.numSuccesses, 0, 10);
         }
         if (data.ContainsKey(PacketType.TROJAN)) {
             malwareStat = data[PacketType.TROJAN];
-            pointValue += Mathf.RoundToInt(Mathf.Clamp((malwareStat.numAttempts - malwareStat.numSuccesses), 0, 10));
+            pointValue += Mathf.Clamp(malwareStat.numAttempts - malwareStat.numSuccesses, 0, 10);
         }
         if (data.ContainsKey(PacketType.RANSOMWARE)) {
             malwareStat = data[PacketType.RANSOMWARE];
-            pointValue += Mathf.RoundToInt(Mathf.Clamp((malwareStat.numAttempts - malwareStat.numSuccesses), 0, 10));
+            pointValue += Mathf.Clamp(malwareStat.numAttempts - malwareStat.numSuccesses, 0, 10);
         }
         // 3 profit points plus 6 blocked hackers make 9, which is bronze. 6–15 is bronze, 16–25
         // silver, above 25 gold.
