@@ -247,9 +247,8 @@ public class GameManager : MonoBehaviour
 			if (updateTimer <= 0.0f)
 			{
 				Timer.instance.Tick();
-				// The second assignment overwrites the first, so any overshoot below zero is
-				// dropped and each cycle restarts from the full interval.
-				updateTimer = timeUntilNextCycle + updateTimer;
+				// Any overshoot below zero is dropped, so each cycle restarts from the full
+				// interval.
 				updateTimer = timeUntilNextCycle;
 			}
 
@@ -465,7 +464,7 @@ public class GameManager : MonoBehaviour
 		}
 		else
 		{
-			currentCyclesText.text = (cycles.ToString("N0"));
+			currentCyclesText.text = cycles.ToString("N0");
 		}
 	}
 

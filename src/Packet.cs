@@ -383,7 +383,7 @@ public class Packet : ITransmittable, IUpdatable, IModelable
 
 	private void ActionAtComputer() {
 	
-		bool particleBool = false;
+		bool wasDestroyed = false;
 		string message = "";
 		string itemUsed = "";
 
@@ -413,7 +413,7 @@ public class Packet : ITransmittable, IUpdatable, IModelable
 				GameManager.instance.DisplayAlert (AlertType.SUCCESS, SoftwareType.AntiVirus.ToString (), itemUsed, message);
 				GameManager.instance.AddToStats (this, 1, 0);
 				SoundController.instance.PlaySFX (AudioType.STOPPED_MALWARE, 1.0f);
-				particleBool = true;
+				wasDestroyed = true;
 
 			} else {
 				GameManager.instance.ModifyPlayerBalance (this.currencyValue);
@@ -459,7 +459,7 @@ public class Packet : ITransmittable, IUpdatable, IModelable
 				GameManager.instance.DisplayAlert (AlertType.SUCCESS, SoftwareType.AntiVirus.ToString (), itemUsed, message);
 				GameManager.instance.AddToStats (this, 1, 0);
 				SoundController.instance.PlaySFX (AudioType.STOPPED_MALWARE, 1.0f);
-				particleBool = true;
+				wasDestroyed = true;
 			} else {
 				if (Settings.instance.languageIsEnglish) {
 					message = "Stole some money!";
@@ -493,7 +493,7 @@ public class Packet : ITransmittable, IUpdatable, IModelable
 					GameManager.instance.DisplayAlert (AlertType.SUCCESS, SoftwareType.DataBackup.ToString (), itemUsed, message);
 					GameManager.instance.AddToStats (this, 1, 0);
 					SoundController.instance.PlaySFX (AudioType.STOPPED_MALWARE, 1.0f);
-					particleBool = true;
+					wasDestroyed = true;
 				} else {
 					if (Settings.instance.languageIsEnglish) {
 						message = "Stole some money!";
@@ -521,7 +521,7 @@ public class Packet : ITransmittable, IUpdatable, IModelable
 				GameManager.instance.DisplayAlert (AlertType.SUCCESS, SoftwareType.Adblock.ToString (), itemUsed, message);
 				GameManager.instance.AddToStats (this, 1, 0);
 				SoundController.instance.PlaySFX (AudioType.STOPPED_MALWARE, 1.0f);
-				particleBool = true;
+				wasDestroyed = true;
 			} else {
 				if (Settings.instance.languageIsEnglish) {
 					message = "Stole some money!";
@@ -538,7 +538,7 @@ public class Packet : ITransmittable, IUpdatable, IModelable
 		}
 
 		// Every packet that reaches its computer is destroyed, including types with no case here.
-		ParticleSystemManager.instance.PlayParticleSystem (this.type, this.gameObject.transform.position, particleBool);
+		ParticleSystemManager.instance.PlayParticleSystem (this.type, this.gameObject.transform.position, wasDestroyed);
 		shouldDestroy = true;
 	}
 

@@ -34,11 +34,11 @@ public class SpriteLoader
     {
         stringToTextureMap = new Dictionary<string, Texture>();
 
-        Texture[] spriteArray = Resources.LoadAll<Texture>(spriteDirectoryPath);
+        Texture[] textureArray = Resources.LoadAll<Texture>(spriteDirectoryPath);
 
-        foreach (Texture Texture in spriteArray)
+        foreach (Texture texture in textureArray)
         {
-            stringToTextureMap[Texture.name.ToUpper()] = Texture;
+            stringToTextureMap[texture.name.ToUpper()] = texture;
         }
     }
     protected static void LoadAudio(string directoryPath)
