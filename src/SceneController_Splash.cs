@@ -18,13 +18,13 @@ public class SceneController_Splash : MonoBehaviour
     private Queue<IEnumerator> coroutines;
     private bool locked;
 
-    private GameObject CreateSpriteObject(Sprite spritePrefab)
+    private GameObject CreateSpriteObject(Sprite sprite)
     {
-        GameObject untiedLogo = new GameObject();
-        SpriteRenderer sr = untiedLogo.AddComponent<SpriteRenderer>();
-        untiedLogo.name = spritePrefab.name;
-        sr.sprite = spritePrefab;
-        return untiedLogo;
+        GameObject logo = new GameObject();
+        SpriteRenderer sr = logo.AddComponent<SpriteRenderer>();
+        logo.name = sprite.name;
+        sr.sprite = sprite;
+        return logo;
     }
 
     private void SetSpriteInvisible(GameObject obj)
@@ -37,18 +37,18 @@ public class SceneController_Splash : MonoBehaviour
     {
         coroutines = new Queue<IEnumerator>();
         GameObject priravexObj = CreateSpriteObject(Logo_PRIRAVEX);
-        GameObject cpObj = CreateSpriteObject(Logo_ObbeNo);
+        GameObject obbeNoObj = CreateSpriteObject(Logo_ObbeNo);
 
         SetSpriteInvisible(priravexObj);
-        SetSpriteInvisible(cpObj);
+        SetSpriteInvisible(obbeNoObj);
 
         SpriteRenderer priravexSr = priravexObj.GetComponent<SpriteRenderer>();
-        SpriteRenderer cpSr = cpObj.GetComponent<SpriteRenderer>();
+        SpriteRenderer obbeNoSr = obbeNoObj.GetComponent<SpriteRenderer>();
 
         // Creating these iterators runs none of their body. Each logo's fade starts only when it
         // is dequeued below.
         coroutines.Enqueue(DisplayLogo(priravexSr));
-        coroutines.Enqueue(DisplayLogo(cpSr));
+        coroutines.Enqueue(DisplayLogo(obbeNoSr));
 
         StartCoroutine(ProcessCoroutineQueue());
     }
@@ -60,7 +60,7 @@ public class SceneController_Splash : MonoBehaviour
 
     private IEnumerator ProcessCoroutineQueue()
     {
-        player.targetCamera.backgroundColor = new Color(0, 0, 0);
+        player.targetCamera.backgroundColor = Color.black;
 
         // If the video never starts playing, this wait never ends and no logo is shown.
         yield return new WaitUntil(() => player.isPlaying);
@@ -68,8 +68,7 @@ public class SceneController_Splash : MonoBehaviour
         SoundController.instance.PauseBGM();
         yield return new WaitUntil(() => !player.isPlaying);
         player.enabled = false;
-        // This is the same colour as Settings.bgColor: 252/255, 213/255, 124/255.
-        player.targetCamera.backgroundColor = new Color(0.9882353f, 0.8352941f, 0.4862745f);
+        player.targetCamera.backgroundColor = Settings.instance.bgColor;
         SoundController.instance.ResumeBGM(AudioType.BGM_SKIFF_ALL_OF_US);
 
         while (coroutines.Count > 0)

@@ -24,8 +24,8 @@ public class Settings : MonoBehaviour {
     public bool languageIsEnglish { get; set; }
 
     /// <summary>
-    /// These are 252, 213 and 124 out of 255. The splash scene sets the same colour as literal
-    /// fractions.
+    /// These are 252, 213 and 124 out of 255. The splash scene turns to this colour after its
+    /// video.
     /// </summary>
     public Color bgColor = new Color(252f / 255f, 213f / 255f, 124f / 255f);
 
