@@ -68,7 +68,7 @@ public class PanelTests : GameTest
         Assert.Equal(1, Inventory.GetInventoryTypeCount(ItemType.Desktop));
     }
 
-    // Issue 8: a revealed packet's Info button opens its pages; closing them lets the day go on.
+    // A revealed packet's Info button opens its pages; closing them lets the day go on.
     [Fact]
     public void InfoPagesOfTappedPacketPageAndCloseAndDayGoesOn()
     {
