@@ -287,14 +287,13 @@ public class Packet : ITransmittable, IUpdatable, IModelable
 			this.type == PacketType.CURRENCY_SILVER ||
 			this.type == PacketType.CURRENCY_GOLD || 
 			this.type == PacketType.CURRENCY_DIAMOND) {
-			// Tapped currency and trojans become malware; negating the value turns their later
-			// payout into a loss of the same amount, e.g. 50 becomes -50.
+			// Tapped currency and trojans become malware with a negative value, so their later
+			// payout is a loss of the same amount: a coin's 50 becomes -50, a trojan's -250 stays.
 			this.type = PacketType.CURRENCY_MALWARE;
 
-			// The name is rebuilt from the value before it is negated so it shows a positive
-			// amount.
-			this.displayName = "$" + this.currencyValue + " Malcoin";
-			this.currencyValue = -this.currencyValue;
+			// The name shows the positive amount.
+			this.displayName = "$" + Mathf.Abs(this.currencyValue) + " Malcoin";
+			this.currencyValue = -Mathf.Abs(this.currencyValue);
 			this.icon = SpriteLoader.GetSpriteFromName ("currency_mal");
 			SetSpriteState(DetermineBreakageLevel(), false);
 
@@ -319,7 +318,7 @@ public class Packet : ITransmittable, IUpdatable, IModelable
 			this.type = PacketType.CURRENCY_MALWARE;
 
 			// Same conversion as at the tap, but the display name is left unchanged.
-			this.currencyValue = -this.currencyValue;
+			this.currencyValue = -Mathf.Abs(this.currencyValue);
 			this.icon = SpriteLoader.GetSpriteFromName ("currency_mal");
 			SetSpriteState(DetermineBreakageLevel(), false);
 

@@ -18,8 +18,8 @@ public class Statistic : MonoBehaviour {
     public string statName { get; set; }
     public string statNameSpanish { get; set; }
     public int quantity { get; set; } // currency only
-    private int baseUnitValue { get; set; }
-    public int totalValue { get; set;  } // value of multiple packets (quantity * baseValue for currency)
+    public int baseUnitValue { get; set; } // the latest packet's for currency, as corrupted packets differ in value
+    public int totalValue { get; set;  } // value of multiple packets (the sum of each one's unit value for currency)
     public int numAttempts { get; set; } // malware only
     public int numSuccesses { get; set; } // malware only
     public float percentage { get; set; } // malware only
@@ -69,8 +69,8 @@ public class Statistic : MonoBehaviour {
     }
 
     public void SetStats(int quantity) {
+        this.totalValue += (quantity - this.quantity) * baseUnitValue;
         this.quantity = quantity;
-        this.totalValue = this.quantity * baseUnitValue;
         UpdateText();
     }
     

@@ -122,9 +122,13 @@ public class StatisticsManager : MonoBehaviour {
         // see if packet type has been recorded yet
         if (!data.ContainsKey(packet.type)) {
             // The row starts at zero so that AddToStats below does the counting and recomputes the
-            // value.
-            AddStatistic(packet.type, packet.icon, packet.displayName, packet.nameSpanish, 0, packet.currencyValue);
+            // value. Corrupted packets keep names of their own, so their row takes the corruption's.
+            if (packet.type == PacketType.CURRENCY_MALWARE)
+                AddStatistic(packet.type, packet.icon, "Corrupted cryptocurrency", "Criptodivisa corrompida", 0, packet.currencyValue);
+            else
+                AddStatistic(packet.type, packet.icon, packet.displayName, packet.nameSpanish, 0, packet.currencyValue);
         }
+        data[packet.type].baseUnitValue = packet.currencyValue;
         data[packet.type].AddToStats(quantity);
     }
 

@@ -84,19 +84,31 @@ public class DayTests : GameTest
         ObjectFactory.CreateMalwareObject(ItemType.Tap);
         Assert.Contains("Network Tap (tap) @ 1,3", Screen);
         StartDay();
+        // A trojan is corrupted too, reaches the computer first and costs its own value.
+        Send(PacketType.TROJAN);
         Packet coin = Send(PacketType.CURRENCY_BRONZE);
         // Past the tap at (1,3), 14 units from the Internet.
         Wait(7.2f);
         Assert.Contains("CURRENCY_BRONZE (currency_mal)", Screen);
-        Assert.Equal(-50, Finish());
+        Assert.Equal(-300, Finish());
         Assert.Equal(PacketType.CURRENCY_MALWARE, coin.type);
         Assert.Equal(-50, coin.currencyValue);
+        Send(PacketType.CURRENCY_SILVER);
+        Assert.Equal(-100, Finish());
 
         HostInput.Tap(1, 3);
         Assert.Contains("Network Tap\nA physical device that listens to network traffic.", Screen);
         Click("Destroy!");
         Assert.Equal(0, Inventory.GetInventoryTypeCount(ItemType.Tap));
         Assert.DoesNotContain("Network Tap", Screen);
+
+        // The summary counts each corrupted packet at its own value, under one name.
+        GameManager.instance.gameState = State.Summary;
+        Assert.Contains("Corrupted cryptocurrency | 3 | $400", Screen);
+        Assert.Contains("Day 1 Summary | Total loss: $400", Screen);
+        Settings.instance.SetLanguageAsSpanish();
+        GameManager.instance.gameState = State.Summary;
+        Assert.Contains("Criptodivisa corrompida | 3 | $400", Screen);
     }
 
     [Fact]
